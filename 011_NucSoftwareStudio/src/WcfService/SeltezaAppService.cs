@@ -1,0 +1,36 @@
+using System;
+using System.ServiceModel;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace NucSoftwareStudio.WcfService
+{
+    /// <summary>
+    /// A single instance serves every call, so the object handed to ServiceHost is the one that
+    /// answers.
+    /// </summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class SeltezaAppService: ISeltezaAppServiceContract
+    {
+        /// <summary>
+        /// The client joins URI and ENDPOINT into ADDRESS; the host registers the same relative
+        /// name, so the two must match.
+        /// </summary>
+        public const string URI = "net.pipe://localhost/SeltezaTrayApp/service";
+        public const string ENDPOINT = "SeltezaTrayAppEndpoint";
+        public const string ADDRESS = URI + @"/" + ENDPOINT;
+
+        public void ShowMainWindow()
+        {
+            // The work is queued until the UI is idle because the call arrives on a WCF thread;
+            // restoring from minimized comes before Show and Activate.
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle,
+            new Action(() =>
+            {
+                Application.Current.MainWindow.WindowState = WindowState.Normal;
+                Application.Current.MainWindow.Show();
+                Application.Current.MainWindow.Activate();
+            }));
+        }
+    }
+}
