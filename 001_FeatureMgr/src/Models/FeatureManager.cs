@@ -204,7 +204,7 @@ namespace FeatureMgr.Models
                     case FeatureType.MobileDisplayMode:
                         // The first test is implied by the second; the module loads only for the
                         // Uniwill SDK.
-                        if (_sdkManager.Sdk != SdkType.Unsupported && 
+                        if (_sdkManager.Sdk != SdkType.Intel && 
                             _sdkManager.Sdk == SdkType.Uniwill)
                         {
                             _moduleManager.LoadModule("MobileDisplayModeMgrModule");
@@ -226,9 +226,9 @@ namespace FeatureMgr.Models
                     case FeatureType.MobilePerformanceMode:
                     case FeatureType.MobilePerformanceModeNotifications:
                     case FeatureType.SystemPerformanceMode:
-                        // The module depends on the SDK: Unsupported loads the system module,
+                        // The module depends on the SDK: Intel loads the system module,
                         // Uniwill the mobile one, and any other value loads nothing.
-                        if (_sdkManager.Sdk == SdkType.Unsupported)
+                        if (_sdkManager.Sdk == SdkType.Intel)
                         {
                             _moduleManager.LoadModule("SystemPerformanceMgrModule");
                         }
@@ -241,7 +241,7 @@ namespace FeatureMgr.Models
                         _moduleManager.LoadModule("SystemMonitorMgrModule");
                         break;
                     case FeatureType.MobileLightBarAlert:
-                        if(_sdkManager.Sdk == SdkType.Unsupported)
+                        if(_sdkManager.Sdk == SdkType.Intel)
                         {
                             _moduleManager.LoadModule("AlexaLightBarMgrModule");
                         }
