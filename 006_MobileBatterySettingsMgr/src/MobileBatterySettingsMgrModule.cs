@@ -1,4 +1,3 @@
-using CustomizationMgr;
 using MobileBatterySettingsMgr.Models;
 using MobileBatterySettingsMgr.Views;
 using Prism.Ioc;

@@ -14,7 +14,6 @@ using NucSoftwareStudio.Models;
 using NucSoftwareStudio.Models.TrayApp;
 using UniwillSdkClient.Events;
 using CustomizationMgr.Models;
-using CustomizationMgr;
 using System.Drawing.Text;
 using System.Reflection;
 namespace NucSoftwareStudio

@@ -14,7 +14,6 @@ using MobileDisplayModeMgr.Models;
 using MobileDisplayModeMgr.Events;
 using UniwillSdkClient.Interfaces;
 using UniwillSdkClient.UniwillService;
-using CustomizationMgr.Properties;
 using DisplayModeType = UniwillSdkClient.UniwillService.DisplayModeType;
 
 namespace MobileDisplayModeMgr.ViewModels
