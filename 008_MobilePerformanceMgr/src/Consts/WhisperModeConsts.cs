@@ -1,6 +1,6 @@
 namespace MobilePerformanceMgr.Consts
 {
-    using NorrevanSdk = NorrevanSdkClient.NorrevanService;
+    using NorrevanSdk = UniwillSdkClient.UniwillService;
 
     public static class WhisperModeConsts
     {

@@ -2,7 +2,7 @@ namespace MobilePerformanceMgr.Models
 {
     using Prism.Commands;
     using System.Collections.ObjectModel;
-    using NorrevanSdk = NorrevanSdkClient.NorrevanService;
+    using NorrevanSdk = UniwillSdkClient.UniwillService;
 
     /// <summary>
     /// Contract for the performance settings component; ErrorMessage is a flag, not text.

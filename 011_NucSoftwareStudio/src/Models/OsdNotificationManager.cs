@@ -6,8 +6,8 @@ using System.Windows.Threading;
 using NucSoftwareStudio.Models.Osd;
 using NucSoftwareStudio.Views;
 using Prism.Events;
-using NorrevanSdkClient.Events;
-using NorrevanSdkClient.NorrevanService;
+using UniwillSdkClient.Events;
+using UniwillSdkClient.UniwillService;
 
 namespace NucSoftwareStudio.Models
 {

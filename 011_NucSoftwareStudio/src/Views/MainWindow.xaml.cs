@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Infrastructure.Constants.Localization;
 using NucSoftwareStudio.Models;
-using NorrevanSdkClient.Events;
+using UniwillSdkClient.Events;
 using Windows.Storage;
 using Prism.Events;
 using Infrastructure.Events;
