@@ -104,7 +104,7 @@ namespace Tests
                 F(FeatureType.MobileDisplayModeNotifications, 1, 2),
                 F(FeatureType.KeyboardColor, 1, 3));
 
-            Assert.Equal(new[] { FeatureType.KeyboardColor }, run.Features.Select(f => f.Type));
+            Assert.Equal(FeatureType.KeyboardColor, Assert.Single(run.Features).Type);
             Assert.Equal(new[] { "MobileKeyboardLedMgrModule" }, run.Modules.Loaded);
         }
 

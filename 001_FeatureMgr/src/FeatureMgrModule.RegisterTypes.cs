@@ -2,6 +2,7 @@ using FeatureMgr.Interfaces;
 using FeatureMgr.Models;
 using FeatureMgr.Views;
 using Prism.Ioc;
+using UniwillSdkClient;
 using UniwillSdkClient.Interfaces;
 
 namespace FeatureMgr
