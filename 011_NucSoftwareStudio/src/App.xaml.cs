@@ -16,7 +16,6 @@ using System.Threading;
 using System.Windows;
 using UniwillSdkClient.Events;
 using Unity;
-using Windows.UI.Notifications;
 using System.Windows.Controls;
 using Windows.Storage;
 
@@ -28,7 +27,7 @@ namespace NucSoftwareStudio
     public partial class App
     {
         private const string MUTEX_NAME = "NucSoftwareStudio";
-        private const string APP_NAME = "Intel® NUC Software Studio";
+        public const string APP_NAME = "Intel® NUC Software Studio";
         private const string TRAY_COMMANDLINE_ARG = "tray";
         private const string LOEM_CUSTOMIZATION_DEFAULTS_COMMANDLINE_ARG = "GenerateDefaultCustomizationFile";
         private Mutex _mutex;
@@ -134,14 +133,6 @@ namespace NucSoftwareStudio
             moduleCatalog.AddModule(
                 new ModuleInfo()
                 {
-                    ModuleName = typeof(AlexaLightBarMgr.AlexaLightBarMgrModule).Name,
-                    ModuleType = typeof(AlexaLightBarMgr.AlexaLightBarMgrModule).AssemblyQualifiedName,
-                    InitializationMode = InitializationMode.OnDemand
-                }
-                );
-            moduleCatalog.AddModule(
-                new ModuleInfo()
-                {
                     ModuleName = typeof(MobileBatterySettingsMgr.MobileBatterySettingsMgrModule).Name,
                     ModuleType = typeof(MobileBatterySettingsMgr.MobileBatterySettingsMgrModule).AssemblyQualifiedName,
                     InitializationMode = InitializationMode.OnDemand
@@ -174,14 +165,6 @@ namespace NucSoftwareStudio
             moduleCatalog.AddModule(
                 new ModuleInfo()
                 {
-                    ModuleName = typeof(MobileLightBarLedMgr.MobileLightBarLedMgrModule).Name,
-                    ModuleType = typeof(MobileLightBarLedMgr.MobileLightBarLedMgrModule).AssemblyQualifiedName,
-                    InitializationMode = InitializationMode.OnDemand
-                }
-                );
-            moduleCatalog.AddModule(
-                new ModuleInfo()
-                {
                     ModuleName = typeof(MobilePerformanceMgr.MobilePerformanceMgrModule).Name,
                     ModuleType = typeof(MobilePerformanceMgr.MobilePerformanceMgrModule).AssemblyQualifiedName,
                     InitializationMode = InitializationMode.OnDemand
@@ -208,14 +191,6 @@ namespace NucSoftwareStudio
                 {
                     ModuleName = typeof(SystemPerformanceMgr.SystemPerformanceMgrModule).Name,
                     ModuleType = typeof(SystemPerformanceMgr.SystemPerformanceMgrModule).AssemblyQualifiedName,
-                    InitializationMode = InitializationMode.OnDemand
-                }
-                );
-            moduleCatalog.AddModule(
-                new ModuleInfo()
-                {
-                    ModuleName = typeof(UserPresenceMgr.UserPresenceMgrModule).Name,
-                    ModuleType = typeof(UserPresenceMgr.UserPresenceMgrModule).AssemblyQualifiedName,
                     InitializationMode = InitializationMode.OnDemand
                 }
                 );

@@ -195,6 +195,7 @@ namespace NucSoftwareStudio
 
         private void Open_Click(object sender, EventArgs e)
         {
+            _events.GetEvent<SubscribeEvent>().Publish(true);
             _mainWindow.Show();
         }
 

@@ -44,7 +44,8 @@ namespace NucSoftwareStudio.Models
         private void StartCloseTimer()
         {
             // A new event while the timer runs adds the handler again and restarts the countdown;
-            // the first tick stops the timer and removes only one copy.
+            // the first tick stops the timer and its handlers remove every copy.
+            _timer.Stop();
             _timer.Tick += TimerTick;
             _timer.Start();
         }

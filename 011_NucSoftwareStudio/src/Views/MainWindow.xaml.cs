@@ -101,10 +101,14 @@ namespace NucSoftwareStudio.Views
 
         private void EulaTextBox_Scroll(object sender, ScrollChangedEventArgs e)
         {
-            // When the text fits without scrolling the handler returns early, so in that case it
-            // never enables the accept button.
+            // Text that fits needs no scrolling, so accept is enabled as soon as the agreement is in
+            // the box.
             if (((ScrollViewer)e.OriginalSource).ScrollableHeight == 0)
             {
+                if (!string.IsNullOrWhiteSpace(new TextRange(EulaTextBox.Document.ContentStart, EulaTextBox.Document.ContentEnd).Text))
+                {
+                    AcceptButton.IsEnabled = true;
+                }
                 return;
             }
             // Accept is enabled only once the reader reaches the exact bottom; it is never turned

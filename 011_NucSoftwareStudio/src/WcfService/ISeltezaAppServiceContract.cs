@@ -1,0 +1,11 @@
+using System.ServiceModel;
+
+namespace NucSoftwareStudio.WcfService
+{
+    [ServiceContract]
+    public interface ISeltezaAppServiceContract
+    {
+        [OperationContract]
+        void ShowMainWindow();
+    }
+}
