@@ -1,3 +1,4 @@
+using CustomizationMgr.Enums;
 using CustomizationMgr.Interfaces;
 using CustomizationMgr.ViewModels;
 using Infrastructure.Constants;
@@ -6,6 +7,7 @@ using Infrastructure.Events;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Logging;
+using Prism.Regions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,6 +18,7 @@ using UniwillSdkClient.Interfaces;
 using UniwillSdkClient.Events;
 using Infrastructure.Models;
 using Infrastructure.Converters;
+using MobilePerformanceMgr.Consts;
 
 namespace MobilePerformanceMgr.Models
 {
@@ -265,6 +268,77 @@ namespace MobilePerformanceMgr.Models
         public DelegateCommand ApplyWhisperModeFps { get; }
 
         public DelegateCommand WhisperModeErrorAction { get; }
+
+        #endregion
+        #region Constructor
+
+        /// <summary>
+        /// Connects to the device and loads its profiles and state; on first launch an OEM
+        /// customisation's profiles and modes are applied to the device instead. A failure shows the
+        /// error state and leaves the card without its detail page.
+        /// </summary>
+        public MobilePerformanceSettingsMgr(IRegionManager regionMgr, IEventAggregator events, ILoggerFacade logger,
+            ICustomResourceManager resourceManager, IUniwillClient client)
+            : base(regionMgr, resourceManager, "PerformanceCardTitleString",
+                  MobilePerformanceTuningConstants.MOBILE_PERFORMANCE_VIEW, IconType.Pin)
+        {
+            _events = events;
+            _logger = logger;
+            _currentProfiles = new ObservableCollection<PerformanceProfile>();
+            _defaultCurrentProfiles = new ObservableCollection<PerformanceProfile>();
+            // Whisper mode starts off with its default level and frame cap, so turning it on sends
+            // a valid pair.
+            _whisperModeSetting = (int)WhisperModeConsts.DEFAULT_ENABLED_TYPE;
+            _whisperModeFps = WhisperModeConsts.DEFAULT_MIN_FPS;
+
+            _restoreDefaultCommand = new DelegateCommand(RestoreDefaults);
+            _selectedProfileChanged = new DelegateCommand<PerformanceProfile>(SwitchProfiles);
+            _updateProfiles = new DelegateCommand<PerformanceProfile>(UpdateProfile);
+            ApplyWhisperModeType = new DelegateCommand(ApplyWhisperModeTypeToSdk);
+            ApplyWhisperModeFps = new DelegateCommand(ApplyWhisperModeFpsToSdk);
+            WhisperModeErrorAction = new DelegateCommand(WhisperModeErrorDisplay);
+
+            try
+            {
+                _client = client.Client ?? throw new ArgumentNullException("Unable to connect to SDK");
+
+                // As in the module, a missing resource manager only means no customisation. The
+                // custom settings are the defaults that RestoreDefaults goes back to.
+                var customSettings = resourceManager?.CustomAppSettings?.Settings?.Find(x => x.GetType().Equals(typeof(MobilePerformanceTuningCustomSettings))) as MobilePerformanceTuningCustomSettings;
+                if (customSettings != null)
+                {
+                    LoadCustomDefaults(customSettings);
+                }
+                else
+                {
+                    LoadClientDefaults();
+                }
+
+                if (customSettings != null && resourceManager.IsFirstLaunch())
+                {
+                    RestoreDefaults();
+                }
+                else
+                {
+                    GetPerformanceState();
+                }
+                IsWhisperModeSupported();
+
+                SubscribeToCallbackEvents();
+                _events.GetEvent<BenchmarkModeEvent>().Subscribe(BenchmarkModeEnabled);
+                _events.GetEvent<WhisperModeTypeEvent>().Subscribe(OnWhisperModeTypeEvent);
+                _events.GetEvent<WhisperModeFpsEvent>().Subscribe(OnWhisperModeFpsEvent);
+                _events.GetEvent<OsdEnabledEvent>().Subscribe(ExternalOsdEnabled);
+
+                PublishTrayAppMenuItems();
+            }
+            catch (Exception ex)
+            {
+                ErrorMessage = true;
+                OpenDetailView = null;
+                _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
+            }
+        }
 
         #endregion
         #region Event Callbacks
