@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using CustomizationMgr.Interfaces;
-using Infrastructure.Archivers;
 using Infrastructure.Events;
 using Infrastructure.Models;
-using Infrastructure.Models.ConfigurationMgr;
 using Infrastructure.Models.FeatureMgr;
 using MobileKeyboardSettingsMgr.Models;
 using MobileKeyboardSettingsMgr.Views;

@@ -84,7 +84,7 @@ namespace MobileBatterySettingsMgr.ViewModels
 
         #region Private Fields
         private int _batteryPercent = INVALID_BATTERY_PERCENT;
-        private int _batteryChargeLimit;
+        private int _batteryChargeLimit = INVALID_BATTERY_PERCENT;
         private int _lastCustomValue;
         private string _localizedPercentString;
         private int _customDefaultBatteryChargeLimit;
@@ -105,9 +105,6 @@ namespace MobileBatterySettingsMgr.ViewModels
             ? ""
             : _batteryPercent + _localizedPercentString;
 
-        /// <summary>
-        /// The limit starts at 0, not -1, so it shows "0" plus the symbol until a value loads.
-        /// </summary>
         public string BatteryChargeLimitString => _batteryChargeLimit == INVALID_BATTERY_PERCENT
             ? ""
             : _batteryChargeLimit + _localizedPercentString;
@@ -198,7 +195,7 @@ namespace MobileBatterySettingsMgr.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    logger.Log(ex.ExceptionMessageFormatter(), Category.Exception, Priority.High);
+                    logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
                 }
 
                 // Raised even after a failure so the limit text refreshes.

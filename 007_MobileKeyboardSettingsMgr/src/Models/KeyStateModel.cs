@@ -45,14 +45,14 @@ namespace MobileKeyboardSettingsMgr.Models
             get => _value;
             set
             {
-                // The incoming value is inverted again when invert is set, and the stored result
-                // is what is sent to setState.
-                SetProperty(ref _value, _invert ? !value : value);
+                // The shown value is stored, as the constructor and UpdateValue do; with invert set,
+                // the opposite is sent to setState.
+                SetProperty(ref _value, value);
 
                 _setState?.Invoke(new KeyState
                 {
                     Type = _type,
-                    State = _value
+                    State = _invert ? !_value : _value
                 });
             }
         }
