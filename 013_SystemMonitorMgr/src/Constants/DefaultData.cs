@@ -1,6 +1,6 @@
 using SystemMonitorMgr.Models;
 using System.Collections.Generic;
-using static MelbeLio.SystemMonitorService;
+using MelbeLio.SystemMonitorService;
 
 namespace SystemMonitorMgr.Constants
 {
@@ -12,8 +12,8 @@ namespace SystemMonitorMgr.Constants
         /// </summary>
         public static readonly List<FanData> FANS = new List<FanData>
         { 
-            new FanData(FanType.CPU, 0),
-            new FanData(FanType.GPU, 0)
+            new FanData(FanType.CpuFan, 0),
+            new FanData(FanType.GpuFan, 0)
         };
     }
 }

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using Infrastructure.Converters;
 using Infrastructure.Events;
-using Infrastructure.Interfaces;
 using Infrastructure.Models;
 using Infrastructure.Utilities;
 using MelbeLio.SystemMonitor;
@@ -359,7 +358,7 @@ namespace SystemMonitorMgr.Models
                     // The label is rebuilt only when it lacks the logical disk name, so repeated
                     // updates do not keep appending it. Example: the localized "Storage", a
                     // newline, then "C:".
-                    if(IsKeyWithData(storageInformation, "Name") && !storageData.Gauge.Label.Contains(storageInformation["LogicalDiskName"]))
+                    if(IsKeyWithData(storageInformation, "LogicalDiskName") && !storageData.Gauge.Label.Contains(storageInformation["LogicalDiskName"]))
                     {
                         storageData.Gauge.Label = ResourceDictionaryConverter.GetString("Storage") + "\n";
                     storageData.Gauge.Label += storageInformation["LogicalDiskName"];

@@ -72,11 +72,11 @@ namespace SystemMonitorMgr.Models
                 switch (type)
                 {
                     case SystemDataType.Cpu:
-                        _fanType = MelbeLio.SystemMonitorService.FanType.Cpu;
+                        _fanType = MelbeLio.SystemMonitorService.FanType.CpuFan;
                         break;
 
                     case SystemDataType.dGpu:
-                        _fanType = MelbeLio.SystemMonitorService.FanType.dGpu;
+                        _fanType = MelbeLio.SystemMonitorService.FanType.GpuFan;
                         break;
                 }
                 Fan = new FanData(_fanType, 0);

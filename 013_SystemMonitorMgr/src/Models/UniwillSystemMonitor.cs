@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using Infrastructure.Helpers;
 using Infrastructure.Converters;
 using Infrastructure.Events;
 using Infrastructure.Models;
@@ -88,6 +87,7 @@ namespace SystemMonitorMgr.Models
         private const string MWH_UNIT_KEY = "MwhUnitKey";
         private const string PERC_KEY = "PercentKey";
         private const string KBS_UNIT_KEY = "KbpsUnitKey";
+        private const string KB_UNIT_KEY = "KbUnitKey";
         private const string GB_UNIT_KEY = "GbUnitKey";
         private const string MGHZ_KEY = "Megahertz";
         private const string NORM_STR_KEY = "NormalString";
@@ -136,9 +136,7 @@ namespace SystemMonitorMgr.Models
                     throw new ArgumentNullException("Unable to connect to SDK");
                 }
                 _battery = new SystemMonitorData(SystemDataType.Battery, events.GetEvent<UsageDataEvent>());
-                // Both battery entries use the Battery type, so one battery usage reading feeds
-                // whichever of them subscribed first.
-                _hardwareFuelGauge = new SystemMonitorData(SystemDataType.Battery, events.GetEvent<UsageDataEvent>());
+                _hardwareFuelGauge = new SystemMonitorData(SystemDataType.HwFuelGauge, events.GetEvent<UsageDataEvent>());
                 _cpu = new SystemMonitorData(SystemDataType.Cpu, events.GetEvent<UsageDataEvent>());
                 _dgpu = new SystemMonitorData(SystemDataType.dGpu, events.GetEvent<UsageDataEvent>());
                 _fan = new SystemMonitorData(SystemDataType.Fan, events.GetEvent<UsageDataEvent>());
@@ -537,9 +535,9 @@ namespace SystemMonitorMgr.Models
             {
                 data.Data.Remove(L2_CACHE_SIZE_KEY);
             }
-            // The "KB" unit is swapped for the localized KbpsUnitKey text; a missing cache size
+            // The "KB" unit is swapped for the localized KbUnitKey text; a missing cache size
             // stays null.
-            l2CacheSize = l2CacheSize?.Replace(KB_KEY, ResourceDictionaryConverter.GetString(KBS_UNIT_KEY));
+            l2CacheSize = l2CacheSize?.Replace(KB_KEY, ResourceDictionaryConverter.GetString(KB_UNIT_KEY));
             _processorL2CacheSize = new OrderedKeyValuePair(L2_CACHE_SIZE_KEY, l2CacheSize);
 
             var empty = new ObservableCollection<OrderedKeyValuePair>();

@@ -6,7 +6,6 @@ using CustomizationMgr.Enums;
 using CustomizationMgr.ViewModels;
 using Infrastructure.Converters;
 using Infrastructure.Events;
-using Infrastructure.Interfaces;
 using Infrastructure.Models;
 using Prism.Commands;
 using Prism.Events;

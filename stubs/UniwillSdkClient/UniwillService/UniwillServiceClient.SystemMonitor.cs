@@ -1,7 +1,19 @@
 // Stand-in for the laptop vendor's SDK client and its device: the system readings the device sends
 // while the app is subscribed, taken from what .NET Framework can read of this machine (Environment,
-// DriveInfo, performance counters and WMI). A value this machine does not give is left out, and a
-// reading with no values is not sent.
+// DriveInfo, network statistics, performance counters and WMI). A value this machine does not give
+// is left out, and a reading with no values is not sent. The keys of each reading (units as sent):
+//   HardwareInfo: OSVersion, Manufacturer, ProductName, BiosVersion, ProcessorType,
+//                 ProcessorL2CacheSize (KB), iGpuType, dGpuType
+//   Cpu: Usage, Temperature (degrees Celsius), CurrentClockSpeed (MHz), MaxClockSpeed (MHz)
+//   IGpu: Usage
+//   Memory: Usage, TotalMemory (GB), AvailableMemory (GB)
+//   Network: SendRate (Kbps), ReceiveRate (Kbps)
+//   Storage: Index, Usage, Name, TotalSize (GB), FreeSpace (GB)
+//   BatteryRemainingCapacity: Percent, RemainingCapacity (mWh), FullChargeCapacity (mWh)
+//   BatteryFuelGauge: TimeRemaining (minutes, -1 on mains power), DesignVoltage (V), Current (A),
+//                     Abnormal (0 while the battery reports OK)
+//   Fan: CpuFanSpeed, GpuFanSpeed (rpm)
+// Numbers are in invariant culture; Usage is in percent.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,6 +21,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Management;
+using System.Net.NetworkInformation;
 using System.Threading;
 using Infrastructure.Utilities;
 using UniwillSdkClient.Enums;
@@ -24,6 +37,8 @@ namespace UniwillSdkClient.UniwillService
         /// </summary>
         private const uint NO_RUN_TIME_ESTIMATE = 71582788;
         private const int MAX_STORAGE_READINGS = 4;
+        private const double KELVIN_AT_ZERO_CELSIUS = 273.15;
+        private const string WMI_SCOPE = @"root\WMI";
 
         private readonly object _readingGate = new object();
         private Timer _readingTimer;
@@ -31,6 +46,9 @@ namespace UniwillSdkClient.UniwillService
         private volatile bool _hardwareInfoDue;
         private PerformanceCounter _cpuCounter;
         private readonly Dictionary<string, PerformanceCounter> _gpuCounters = new Dictionary<string, PerformanceCounter>();
+        private long _lastBytesSent;
+        private long _lastBytesReceived;
+        private DateTime _lastNetworkReading;
 
         /// <summary>
         /// True starts the readings, hardware info first; each start sends it again, so a subscriber
@@ -44,6 +62,7 @@ namespace UniwillSdkClient.UniwillService
                 if (subscribe)
                 {
                     _hardwareInfoDue = true;
+                    _lastNetworkReading = default;
                     if (_readingTimer == null)
                     {
                         _readingTimer = new Timer(_ => TakeReadings());
@@ -82,6 +101,7 @@ namespace UniwillSdkClient.UniwillService
                 SendReading(SysMonType.Cpu, ReadCpu());
                 SendReading(SysMonType.IGpu, ReadGpu());
                 SendReading(SysMonType.Memory, ReadMemory());
+                SendReading(SysMonType.Network, ReadNetwork());
                 foreach (var storage in ReadStorage())
                 {
                     SendReading(SysMonType.Storage, storage);
@@ -159,6 +179,11 @@ namespace UniwillSdkClient.UniwillService
             {
                 // No such counter here: no usage.
             }
+            var zone = Query("SELECT Temperature FROM Win32_PerfFormattedData_Counters_ThermalZoneInformation").FirstOrDefault();
+            if (zone?["Temperature"] != null)
+            {
+                data["Temperature"] = Number(Convert.ToDouble(zone["Temperature"]) - KELVIN_AT_ZERO_CELSIUS);
+            }
             var processor = Query("SELECT CurrentClockSpeed, MaxClockSpeed FROM Win32_Processor").FirstOrDefault();
             Add(data, "CurrentClockSpeed", processor?["CurrentClockSpeed"], " MHz");
             Add(data, "MaxClockSpeed", processor?["MaxClockSpeed"], " MHz");
@@ -217,6 +242,42 @@ namespace UniwillSdkClient.UniwillService
         }
 
         /// <summary>
+        /// The send and receive rates of the connected adapters together since the round before; none
+        /// in the first round after a start.
+        /// </summary>
+        private Dictionary<string, string> ReadNetwork()
+        {
+            var data = new Dictionary<string, string>();
+            long sent = 0;
+            long received = 0;
+            try
+            {
+                foreach (var adapter in NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback))
+                {
+                    var statistics = adapter.GetIPv4Statistics();
+                    sent += statistics.BytesSent;
+                    received += statistics.BytesReceived;
+                }
+            }
+            catch (NetworkInformationException)
+            {
+                // No network statistics here: no reading.
+                return data;
+            }
+            DateTime now = DateTime.UtcNow;
+            double seconds = (now - _lastNetworkReading).TotalSeconds;
+            if (_lastNetworkReading != default && seconds > 0)
+            {
+                data["SendRate"] = Number(Math.Max(sent - _lastBytesSent, 0) * 8 / 1000.0 / seconds) + " Kbps";
+                data["ReceiveRate"] = Number(Math.Max(received - _lastBytesReceived, 0) * 8 / 1000.0 / seconds) + " Kbps";
+            }
+            _lastBytesSent = sent;
+            _lastBytesReceived = received;
+            _lastNetworkReading = now;
+            return data;
+        }
+
+        /// <summary>
         /// One reading per fixed drive that is ready, at most four, numbered by Index from 0.
         /// </summary>
         private List<Dictionary<string, string>> ReadStorage()
@@ -244,9 +305,9 @@ namespace UniwillSdkClient.UniwillService
         }
 
         /// <summary>
-        /// The charge (Percent) as the remaining-capacity reading, then the fuel gauge: minutes left
-        /// on battery or -1 on mains power, design voltage in volts, and Abnormal "0" while the
-        /// battery reports OK. No battery, no battery readings.
+        /// The charge (Percent) and the capacities as the remaining-capacity reading, then the fuel
+        /// gauge: minutes left on battery or -1 on mains power, design voltage in volts, the current
+        /// in amperes, and Abnormal "0" while the battery reports OK. No battery, no battery readings.
         /// </summary>
         private void ReadBattery()
         {
@@ -265,7 +326,11 @@ namespace UniwillSdkClient.UniwillService
             {
                 pluggedIn = false;
             }
-            SendReading(SysMonType.BatteryRemainingCapacity, new Dictionary<string, string> { ["Percent"] = percent.ToString(CultureInfo.InvariantCulture) });
+            var status = Query("SELECT RemainingCapacity, ChargeRate, DischargeRate, Voltage FROM BatteryStatus", WMI_SCOPE).FirstOrDefault();
+            var capacity = new Dictionary<string, string> { ["Percent"] = percent.ToString(CultureInfo.InvariantCulture) };
+            Add(capacity, "RemainingCapacity", status?["RemainingCapacity"], " mWh");
+            Add(capacity, "FullChargeCapacity", Query("SELECT FullChargedCapacity FROM BatteryFullChargedCapacity", WMI_SCOPE).FirstOrDefault()?["FullChargedCapacity"], " mWh");
+            SendReading(SysMonType.BatteryRemainingCapacity, capacity);
 
             var gauge = new Dictionary<string, string>();
             object runTime = battery["EstimatedRunTime"];
@@ -280,6 +345,12 @@ namespace UniwillSdkClient.UniwillService
             if (battery["DesignVoltage"] != null)
             {
                 gauge["DesignVoltage"] = Number(Convert.ToDouble(battery["DesignVoltage"]) / 1000);
+            }
+            // The charge or discharge rate (mW) over the voltage (mV).
+            double voltage = Convert.ToDouble(status?["Voltage"] ?? 0);
+            if (voltage > 0)
+            {
+                gauge["Current"] = Number(Convert.ToDouble((pluggedIn ? status["ChargeRate"] : status["DischargeRate"]) ?? 0) / voltage);
             }
             if (battery["Status"] != null)
             {
@@ -306,11 +377,11 @@ namespace UniwillSdkClient.UniwillService
         /// <summary>
         /// The objects a WMI query finds; none where this machine has no WMI or no such class.
         /// </summary>
-        private static List<ManagementBaseObject> Query(string query)
+        private static List<ManagementBaseObject> Query(string query, string scope = null)
         {
             try
             {
-                using (var searcher = new ManagementObjectSearcher(query))
+                using (var searcher = scope == null ? new ManagementObjectSearcher(query) : new ManagementObjectSearcher(scope, query))
                 {
                     return searcher.Get().Cast<ManagementBaseObject>().ToList();
                 }

@@ -1,0 +1,13 @@
+namespace SystemMonitorMgr.Views
+{
+    /// <summary>
+    /// The system monitor card on the home page.
+    /// </summary>
+    public partial class SystemMonitorSummaryView
+    {
+        public SystemMonitorSummaryView()
+        {
+            InitializeComponent();
+        }
+    }
+}
