@@ -7,7 +7,9 @@ using CustomizationMgr.Interfaces;
 using Infrastructure.Events;
 using Infrastructure.Models;
 using Infrastructure.Models.FeatureMgr;
+using MobileDisplayModeMgr.Interfaces;
 using MobileDisplayModeMgr.Models;
+using MobileDisplayModeMgr.ViewModels;
 using UniwillSdkClient.UniwillService;
 
 namespace MobileDisplayModeMgr
@@ -49,6 +51,8 @@ namespace MobileDisplayModeMgr
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             _containerRegistry = containerRegistry;
+            // One instance for the card and the detail page, so the device is set up once.
+            containerRegistry.RegisterSingleton<IMobileDisplayModeSettingsMgr, MobileDisplayModeSettingsMgr>();
         }
     }
 }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Threading.Tasks;
 using Prism.Events;
 using Prism.Logging;
 using Prism.Commands;
+using Prism.Regions;
 using System.Linq;
 using System.Windows;
 using CustomizationMgr.Enums;
@@ -12,6 +14,7 @@ using Infrastructure.Models;
 using MobileDisplayModeMgr.Interfaces;
 using MobileDisplayModeMgr.Models;
 using MobileDisplayModeMgr.Events;
+using UniwillSdkClient.Events;
 using UniwillSdkClient.Interfaces;
 using UniwillSdkClient.UniwillService;
 using DisplayModeType = UniwillSdkClient.UniwillService.DisplayModeType;
@@ -144,13 +147,15 @@ namespace MobileDisplayModeMgr.ViewModels
                 if (value == null)
                     return;
                 // A mode is applied only when some field differs. The service is switched to its
-                // index and the backing fields are reloaded without change notifications, which
-                // UpdateUi raises.
+                // index, the backing fields are reloaded without change notifications and the
+                // controls the mode allows are enabled; UpdateUi then raises the notifications.
                 if (CurrentMode == null || (CurrentMode != null && !AreTheSame(CurrentMode, value)))
                 {
                     SetProperty(ref _currentMode, value);
                     _client.SetDisplayMode(_currentMode.Index);
                     SetCurrentModeVariables();
+                    SetEnablingVariables();
+                    _events.GetEvent<DisplayModeUiUpdateEvent>().Publish();
                 }
             }
         }
@@ -245,6 +250,23 @@ namespace MobileDisplayModeMgr.ViewModels
         }
         #endregion
 
+        public MobileDisplayModeSettingsMgr(IRegionManager regionMgr, IEventAggregator events, ILoggerFacade logger, IUniwillClient client, ICustomResourceManager resourceManager)
+            : base(regionMgr, resourceManager, CARD_TITLE_STRING, DETAIL_CARD_NAME, CARD_ICON_TYPE)
+        {
+            _events = events;
+            _logger = logger;
+            _selectMode = new DelegateCommand<DisplayMode>(ChangeMode);
+
+            // UpdateUi raises the bound properties' notifications on the UI thread; SelectedMode
+            // takes a mode the device changed itself.
+            _events.GetEvent<DisplayModeUiUpdateEvent>().Subscribe(UpdateUi, ThreadOption.UIThread);
+            _events.GetEvent<DisplayModeChangedEvent>().Subscribe(SelectedMode);
+
+            // The device is set up off the UI thread; LoadCustomDefaults goes back to it for the
+            // bound list.
+            Task.Run(() => ConnectToSdk(client, resourceManager));
+        }
+
         #region Functions
 
         private void ConnectToSdk(IUniwillClient client, ICustomResourceManager resourceManager)
@@ -332,14 +354,16 @@ namespace MobileDisplayModeMgr.ViewModels
         private void LoadClientDefaults()
         {
             Modes = new ObservableCollection<DisplayMode>(_client.GetSavedDisplayModes());
-            // The result is discarded, and this method does not set CurrentMode.
-            _client.GetCurrentDisplayMode();
+            // The device's current mode is selected from the list, so edits change the list's entry.
+            CurrentMode = Modes.FirstOrDefault(x => x.Index == _client.GetCurrentDisplayMode()?.Index);
         }
         private void ResetCurrentModeToCustomDefaults()
         {
             // Sends the custom default that has the current index. When none has it,
             // FirstOrDefault yields null and null is sent.
             _client.UpdateDisplayMode(_customSettings.GetCustomDisplayModes().FirstOrDefault(x => x.Index == CurrentMode.Index ));
+            // The device reports no change the app makes, so the mode is read back to show the reset.
+            SelectedMode(_client.GetCurrentDisplayMode());
         }
         private void ResetCurrentModeToClientDefaults()
         {

@@ -14,6 +14,10 @@ namespace MobileDisplayModeMgr.Views
         {
             InitializeComponent();
             DataContext = settingsMgr;
+            // An edit ends when a slider or text box lets go of the mouse or of a key; the edited
+            // mode then goes to the device.
+            SliderGrid.LostMouseCapture += settingsMgr.UpdateSdk;
+            SliderGrid.KeyUp += settingsMgr.UpdateSdk;
         }
 
         /// <summary>
