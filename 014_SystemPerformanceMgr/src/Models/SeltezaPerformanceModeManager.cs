@@ -213,9 +213,10 @@ namespace SystemPerformanceMgr.Models
             }
 
             // SetDefaultTemprature reads SupportedFanModes, which stays null when fan modes are
-            // unsupported.
+            // unsupported, so it runs only when the list is built.
             AllTauValues();
-            SetDefaultTemprature();
+            if (SupportedFanModes != null)
+                SetDefaultTemprature();
             PublishTrayAppMenuItems();
 
             // Runs last because it may remove Custom from SupportedFanModes, which must already be
@@ -234,7 +235,7 @@ namespace SystemPerformanceMgr.Models
             // On these two models the Custom fan mode is taken out of the list.
             if (_nucType.Equals(NucType.Panther) || _nucType.Equals(NucType.Phantom))
             {
-                if (SupportedFanModes.Contains(CUSTOM))
+                if (SupportedFanModes?.Contains(CUSTOM) == true)
                 {
                     string custom = SupportedFanModes.Where(x => x == CUSTOM).ToList()[0];
                     SupportedFanModes.Remove(custom);
@@ -320,8 +321,8 @@ namespace SystemPerformanceMgr.Models
 
         private void SwitchProfiles(string Name)
         {
-            // Gives null when no profile has this name, and that null is then published.
-            CurrentPowerMode = SupportedCpuModes.FirstOrDefault(x => x.Name == Name);
+            // The tray entry applies its profile here, whether or not the performance page is open.
+            SetPowerMode(SupportedCpuModes.FirstOrDefault(x => x.Name == Name));
             _events.GetEvent<SwitchCpuModesEvent>().Publish(CurrentPowerMode); ;
         }
 
@@ -583,11 +584,15 @@ namespace SystemPerformanceMgr.Models
         // Saved settings load and save
         private Tuple<PowerProfile, string> GetSavedSettings()
         {
+            if (!File.Exists(PROFILES_PATH))
+                return null;
             return SeltezaJsonSerializer.Deserialize<Tuple<PowerProfile, string>>(PROFILES_PATH, new List<Type> { typeof(Tuple<PowerProfile, string>) });
         }
 
         private FanSetting[] GetSaveCustomSettings()
         {
+            if (!File.Exists(CUSTOM_PROFILE_PATH))
+                return null;
             return SeltezaJsonSerializer.Deserialize<FanSetting[]>(CUSTOM_PROFILE_PATH, new List<Type> { typeof(FanSetting[]) });
         }
 

@@ -81,17 +81,21 @@ namespace SystemPerformanceMgr.ViewModels
                 _save = new DelegateCommand(SaveCustomProfile);
                 _updateSelection = new DelegateCommand(SetDefault);
 
-                _fanModes = new ObservableCollection<string>(_performanceModeManager.SupportedFanModes);
-                _fanTypes = new ObservableCollection<string>(_performanceModeManager.SupportedFanTypes);
-                _selectedFanType = _fanTypes[0];
-                _fanSettings = _performanceModeManager.FanSettings;
-                // When the manager has no custom fan settings, one empty entry per fan type is
-                // created, so index lookups by fan type stay in range.
-                if (_fanSettings == null)
+                // Without fan modes the fan lists stay unset and the fan part of the page is hidden.
+                if (_performanceModeManager.SupportedFanModes != null)
                 {
-                    _fanSettings = new FanSetting[_fanTypes.Count];
+                    _fanModes = new ObservableCollection<string>(_performanceModeManager.SupportedFanModes);
+                    _fanTypes = new ObservableCollection<string>(_performanceModeManager.SupportedFanTypes);
+                    _selectedFanType = _fanTypes[0];
+                    _fanSettings = _performanceModeManager.FanSettings;
+                    // When the manager has no custom fan settings, one empty entry per fan type is
+                    // created, so index lookups by fan type stay in range.
+                    if (_fanSettings == null)
+                    {
+                        _fanSettings = new FanSetting[_fanTypes.Count];
+                    }
+                    _selectedFanMode = _fanModes.FirstOrDefault(x => x.Equals(_performanceModeManager.CurrentFanMode));
                 }
-                _selectedFanMode = _fanModes.FirstOrDefault(x => x.Equals(_performanceModeManager.CurrentFanMode));
                 // NucType must be set before SetPowerModeValues, NucChecks and SetFanData run
                 // below, because all three branch on the model.
                 _nucType = _performanceModeManager.NucType;
@@ -103,8 +107,11 @@ namespace SystemPerformanceMgr.ViewModels
                 _events.GetEvent<SwitchCpuModesEvent>().Subscribe(SwitchPowerProfiles);
                 UpdateCpuModes();
                 NucChecks();
-                SetFanData(0);
-                SetFanMinMax(0);
+                if (_performanceModeManager.SupportedFanModes != null)
+                {
+                    SetFanData(0);
+                    SetFanMinMax(0);
+                }
             }
         }
 
@@ -566,12 +573,14 @@ namespace SystemPerformanceMgr.ViewModels
                     {
                         SetProperty(ref _selectedFanMode, value);
                         SetFanData(0);
+                        SetFanMinMax(0);
                     }
                 }
                 else
                 {
                     SetProperty(ref _selectedFanMode, value);
                     SetFanData(0);
+                    SetFanMinMax(0);
                 }
             }
         }
@@ -687,6 +696,18 @@ namespace SystemPerformanceMgr.ViewModels
         {
             get { return _nucType; }
             set { SetProperty(ref _nucType, value); }
+        }
+
+        /// <summary>
+        /// The text of the manager's driver error; null when there is none.
+        /// </summary>
+        public string PerformanceDriverError
+        {
+            get
+            {
+                return _performanceModeManager.PerformanceDriverError == null ? null
+                    : ResourceDictionaryConverter.GetString(_performanceModeManager.PerformanceDriverError);
+            }
         }
 
         public string FanOffInfoText
@@ -971,6 +992,9 @@ namespace SystemPerformanceMgr.ViewModels
                 }
                 IsBeastFanGrid = true;
             }
+            // The selected fan's setting, from the edited settings in Custom and the firmware profile
+            // otherwise.
+            _currentFanSetting = _selectedFanMode == CustomFanMode ? _fanSettings[index] : _fanProfile.fanSettings[index];
             RefreshUI();
         }
 
@@ -988,6 +1012,7 @@ namespace SystemPerformanceMgr.ViewModels
             RaisePropertyChanged("OffTemperature");
             RaisePropertyChanged("IsFanSliderEnable");
             RaisePropertyChanged("CurrentFanProfile");
+            RaisePropertyChanged("CurrentFanSetting");
             RaisePropertyChanged("ShowSaveButton");
             RaisePropertyChanged("PL1");
             RaisePropertyChanged("PL2");
