@@ -1,4 +1,3 @@
-using Infrastructure.Interfaces;
 using NucLedMgr.Arduino.Enums;
 using NucLedMgr.Arduino.Events;
 using NucLedMgr.Arduino.Interfaces;
@@ -464,7 +463,7 @@ namespace NucLedMgr.Arduino.Models
         /// Get the Nuc type
         /// </summary>
         /// <returns></returns>
-        public NucType GetNucType()
+        public static NucType GetNucType()
         {
             // Do check to see if it contains the right character in the model product name
             string productName = null;
@@ -757,7 +756,7 @@ namespace NucLedMgr.Arduino.Models
 
     public class LedProfile : FeatureSettings
     {
-        public const FeatureMgr.FeatureType FEATURE_TYPE = FeatureMgr.FeatureType.Led;
+        public const FeatureType FEATURE_TYPE = FeatureType.Led;
 
         [JsonProperty]
         public string Name { get; set; }

@@ -1,4 +1,3 @@
-using Infrastructure;
 using Infrastructure.Converters;
 using Infrastructure.ErrorHandling;
 using Infrastructure.Events;

@@ -1,4 +1,3 @@
-using Infrastructure;
 using NucLedMgr.Arduino.Enums;
 using NucLedMgr.Arduino.Events;
 using NucLedMgr.Arduino.Interfaces;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Media;
 using MelbeLio.NucLed;
-using Infrastructure;
 using NucLedMgr.Interfaces;
 using NucLedMgr.WMI.CpuUsage;
 using NucLedMgr.WMI.Enums;
@@ -133,9 +132,10 @@ namespace NucLedMgr.WMI.Models
         }
 
         /// <summary>
-        /// Source for SupportedIndicators. When null, GetSupportedIndicators leaves the collection
-        /// unchanged.
+        /// Source for SupportedIndicators, stored with the LED. When null, GetSupportedIndicators
+        /// leaves the collection unchanged.
         /// </summary>
+        [JsonProperty]
         private List<IIndicator> indicatorList { get; set; }
         public ObservableCollection<IIndicator> SupportedIndicators
         {
@@ -874,7 +874,7 @@ namespace NucLedMgr.WMI.Models
         /// Indicators are ordered by the numeric IndicatorType value. Each gets the colour manager
         /// and events before the selection is re-pointed.
         /// </summary>
-        private void GetSupportedIndicators()
+        public void GetSupportedIndicators()
         {
             if (this.indicatorList != null)
             {

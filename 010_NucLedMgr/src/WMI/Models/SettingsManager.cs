@@ -1,6 +1,5 @@
 using Infrastructure.Events;
 using Infrastructure.Models;
-using Intel.NextUnit.Core.Models;
 using NucLedMgr.Interfaces;
 using NucLedMgr.WMI.CpuUsage;
 using NucLedMgr.WMI.Enums;
@@ -263,9 +262,7 @@ namespace NucLedMgr.WMI.Models
                     }                                       // set the IIndicator collection on each led
 
                     RaisePropertyChanged(nameof(PowerButton));
-                    // Property names are strings compared exactly, and this class's property is
-                    // named Hdd, so a change notification for "HDD" does not reach Hdd bindings.
-                    RaisePropertyChanged("HDD");
+                    RaisePropertyChanged(nameof(Hdd));
                     RaisePropertyChanged(nameof(Front1));
                     RaisePropertyChanged(nameof(Front2));
                     RaisePropertyChanged(nameof(Front3));
@@ -368,6 +365,7 @@ namespace NucLedMgr.WMI.Models
             _events = events;
             _colorMgr = colorMgr;
             _logger = logger;
+            _events.GetEvent<LedColorBehaviorChangeEvent>().Subscribe(SendLed);
 
             Profiles = new ObservableCollection<LedProfile>();
             // Any add to or removal from Profiles rebuilds the tray menu.
@@ -911,7 +909,7 @@ namespace NucLedMgr.WMI.Models
                             }
                     }
 
-                    _currentSettings[i].SelectedBehavior = Intel.NextUnit.Core.Models.Behavior.Solid;
+                    _currentSettings[i].SelectedBehavior = Behavior.Solid;
                     _currentSettings[i].Brightness = DEFAULT_BRIGHTNESS;
 
                     _currentSettings[i].GetSelectedIndicatorStates();
@@ -927,7 +925,6 @@ namespace NucLedMgr.WMI.Models
                 if (AllDisabled)            // send to service
                 {
                     _events.GetEvent<ProcessingCompleteEvent>().Publish(false);
-                    _disabled = true;
 
                     // Note that ResetRecheck compares against the Panther colours (HDD orange), so
                     // on other models the green HDD default is reset again here.
@@ -947,7 +944,7 @@ namespace NucLedMgr.WMI.Models
                         PopulateLeds();
 
                         RaisePropertyChanged(nameof(PowerButton));
-                        RaisePropertyChanged("HDD");
+                        RaisePropertyChanged(nameof(Hdd));
                         RaisePropertyChanged(nameof(Front1));
                         RaisePropertyChanged(nameof(Front2));
                         RaisePropertyChanged(nameof(Front3));
@@ -1033,7 +1030,7 @@ namespace NucLedMgr.WMI.Models
                             }
                     }
 
-                    _currentSettings[i].SelectedBehavior = Intel.NextUnit.Core.Models.Behavior.Solid;
+                    _currentSettings[i].SelectedBehavior = Behavior.Solid;
                     _currentSettings[i].Brightness = DEFAULT_BRIGHTNESS;
 
                     _currentSettings[i].GetSelectedIndicatorStates();
@@ -1047,7 +1044,6 @@ namespace NucLedMgr.WMI.Models
                 if (AllDisabled)            // send to service
                 {
                     _events.GetEvent<ProcessingCompleteEvent>().Publish(false);     // smoother screen slide with this here
-                    _disabled = true;
                     ResetRecheck();
 
                     bool successfulLedComms = false;
@@ -1085,7 +1081,7 @@ namespace NucLedMgr.WMI.Models
                     PopulateLeds();
 
                     RaisePropertyChanged(nameof(PowerButton));
-                    RaisePropertyChanged("HDD");
+                    RaisePropertyChanged(nameof(Hdd));
                     RaisePropertyChanged(nameof(Front1));
                     RaisePropertyChanged(nameof(Front2));
                     RaisePropertyChanged(nameof(Front3));
@@ -1160,7 +1156,7 @@ namespace NucLedMgr.WMI.Models
                     _selectedSetting.GetIndicatorFromCollection();
 
                     RaisePropertyChanged(nameof(PowerButton));
-                    RaisePropertyChanged("HDD");
+                    RaisePropertyChanged(nameof(Hdd));
                     RaisePropertyChanged(nameof(Front1));
                     RaisePropertyChanged(nameof(Front2));
                     RaisePropertyChanged(nameof(Front3));

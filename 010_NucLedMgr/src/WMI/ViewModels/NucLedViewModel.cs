@@ -452,7 +452,7 @@ namespace NucLedMgr.WMI.ViewModels
             RaisePropertyChanged("Front1");
             RaisePropertyChanged("Front2");
             RaisePropertyChanged("Front3");
-            RaisePropertyChanged("HDD");
+            RaisePropertyChanged("Hdd");
 
             RaisePropertyChanged("LedsAvailable");
             RaisePropertyChanged("SelectedLed");
@@ -473,7 +473,7 @@ namespace NucLedMgr.WMI.ViewModels
                     RaisePropertyChanged("PowerButton");
                     break;
                 case LedType.Hdd:
-                    RaisePropertyChanged("HDD");
+                    RaisePropertyChanged("Hdd");
                     break;
                 case LedType.Front1:
                     RaisePropertyChanged("Front1");

@@ -239,9 +239,8 @@ namespace NucLedMgr.WMI.ViewModels
             RaisePropertyChanged("Front1");
             RaisePropertyChanged("Front2");
             RaisePropertyChanged("Front3");
-            // The names raised here must match the bound property names exactly. This one is "HDD"
-            // while the property is named Hdd.
-            RaisePropertyChanged("HDD");
+            // The names raised here must match the bound property names exactly.
+            RaisePropertyChanged("Hdd");
 
             RaisePropertyChanged("LedsAvailable");
             // This class has no SelectedLed property. Raising this name only has an effect if some
@@ -281,7 +280,7 @@ namespace NucLedMgr.WMI.ViewModels
                     RaisePropertyChanged("Eyes");
                     break;
                 case LedType.Hdd:
-                    RaisePropertyChanged("HDD");
+                    RaisePropertyChanged("Hdd");
                     break;
             }
         }
