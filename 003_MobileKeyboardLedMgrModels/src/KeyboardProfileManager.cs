@@ -1514,6 +1514,7 @@ namespace MobileKeyboardLedMgr.Models
 
         private void OpenPaintModeEditorWindow()
         {
+            EditInPaintMode = true;
         }
 
         private void ClosePaintModeEditorWindow()
@@ -1523,6 +1524,10 @@ namespace MobileKeyboardLedMgr.Models
 
         private void ResetToLastSave()
         {
+            // The saved file replaces the profile in the list, and selecting it applies it again.
+            string name = SelectedProfile.Name;
+            ProcessJsonFile(name, name);
+            SelectedProfile = GetProfileByName(name);
         }
 
         private void Undo()
@@ -1531,6 +1536,7 @@ namespace MobileKeyboardLedMgr.Models
 
         private void Discard()
         {
+            ResetToLastSave();
         }
 
         #endregion Toggles

@@ -162,10 +162,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Monocolor),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: false,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: false,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Rainbow()
@@ -175,7 +175,7 @@ public class PresetPatternsKC
         if (pattern?.Colors != null)
         {
             // Saved colours are keyed 0..n-1 in list order, so the picker slots follow the saved
-            // order. An empty list gives a pattern with no colours and numSelectColors of 0.
+            // order. An empty list gives a pattern with no colours and totalColorCount of 0.
             for (var i = 0; i < pattern.Colors.Count; i++)
             {
                 colors.Add(i, pattern.Colors[i]);
@@ -205,10 +205,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Rainbow),
             StandardColors,
             RecentColors,
-            singleColorEffect: false,
-            numSelectColors: colors.Count,
-            behaviorVisible: false,
-            customModeVisible: false);
+            editingEnabled: false,
+            totalColorCount: colors.Count,
+            speedEnabled: false,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Gaming()
@@ -239,10 +239,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Gaming),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: false,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: false,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Breathing()
@@ -280,10 +280,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Breathing),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Raindrop()
@@ -321,10 +321,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Raindrop),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Marquee()
@@ -362,10 +362,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Marquee),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Music()
@@ -411,10 +411,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Music),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: false,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: false,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Wave()
@@ -471,10 +471,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Wave),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Reactive()
@@ -526,10 +526,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Reactive),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Ripple()
@@ -580,10 +580,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Ripple),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Spark()
@@ -634,10 +634,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Spark),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Aurora()
@@ -688,10 +688,10 @@ public class PresetPatternsKC
             BuildColorPickerColors(colors, RGBKeyboardEffect.Aurora),
             StandardColors,
             RecentColors,
-            singleColorEffect: true,
-            numSelectColors: colors.Count,
-            behaviorVisible: true,
-            customModeVisible: false);
+            editingEnabled: true,
+            totalColorCount: colors.Count,
+            speedEnabled: true,
+            keyGroupEnabled: false);
     }
 
     private KeyboardPattern Custom()
@@ -741,10 +741,10 @@ public class PresetPatternsKC
                 BuildColorPickerColors(colors, RGBKeyboardEffect.UserMode),
                 StandardColors,
                 RecentColors,
-                singleColorEffect: true,
-                numSelectColors: 1,
-                behaviorVisible: false,
-                customModeVisible: true);
+                editingEnabled: true,
+                totalColorCount: 1,
+                speedEnabled: false,
+                keyGroupEnabled: true);
         }
         else
         {
@@ -773,10 +773,10 @@ public class PresetPatternsKC
                 BuildColorPickerColors(colors, RGBKeyboardEffect.UserMode),
                 StandardColors,
                 RecentColors,
-                singleColorEffect: true,
-                numSelectColors: 1,
-                behaviorVisible: false,
-                customModeVisible: true);
+                editingEnabled: true,
+                totalColorCount: 1,
+                speedEnabled: false,
+                keyGroupEnabled: true);
         }
     }
 

@@ -30,6 +30,11 @@ namespace CustomizationMgr.ViewModels
             set => SetProperty(ref _openDetailView, value);
         }
 
+        /// <summary>
+        /// Whether the card is selected; a card raises it with its other bound values.
+        /// </summary>
+        public bool Selected { get; set; }
+
         public NavBaseSummaryViewModel(IRegionManager regionMgr, ICustomResourceManager resourceManager, string titleKey, string navigateViewName, IconType iconType)
         {
             _regionMgr = regionMgr;
