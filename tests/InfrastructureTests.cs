@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using Infrastructure.Constants.Localization;
 using Infrastructure.Models;
 using Infrastructure.Utilities;
 using Xunit;
@@ -56,6 +58,16 @@ namespace Tests
         public void HyperlinkTextSplitsIntoTextNameAndTarget()
         {
             Assert.Equal(new[] { "Visit ", "site", "https://example.com", " now" }, StringHelper.SplitHyperlinkSupportedStr("Visit [site](https://example.com) now"));
+        }
+
+        [Fact]
+        public void InvariantNumberTextIsShownInTheOsLocale()
+        {
+            var culture = new CultureInfo(SupportedLocales.GetOsLocale(), false);
+            var readings = new Dictionary<string, string> { ["Clock"] = "1234.50" };
+
+            Assert.Equal("1234" + culture.NumberFormat.NumberDecimalSeparator + "50", StringHelper.ConvToLangSpecDecStr("Clock", readings));
+            Assert.Throws<KeyNotFoundException>(() => StringHelper.ConvToLangSpecDecStr("Memory", readings));
         }
 
         [Fact]
