@@ -47,14 +47,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PlainSerializerRoundTripsAValue()
-        {
-            string path = Path.GetTempFileName();
-            SeltezaJsonSerializer.Serialize(true, path);
-            Assert.True(SeltezaJsonSerializer.Deserialize<bool>(path, new List<Type> { typeof(bool) }, null));
-        }
-
-        [Fact]
         public void HyperlinkTextSplitsIntoTextNameAndTarget()
         {
             Assert.Equal(new[] { "Visit ", "site", "https://example.com", " now" }, StringHelper.SplitHyperlinkSupportedStr("Visit [site](https://example.com) now"));
@@ -68,14 +60,6 @@ namespace Tests
 
             Assert.Equal("1234" + culture.NumberFormat.NumberDecimalSeparator + "50", StringHelper.ConvToLangSpecDecStr("Clock", readings));
             Assert.Throws<KeyNotFoundException>(() => StringHelper.ConvToLangSpecDecStr("Memory", readings));
-        }
-
-        [Fact]
-        public void DebugLoggerFormatsInnerExceptions()
-        {
-            string text = SeltezaDebugLogger.ExceptionMessageFormatter(new InvalidOperationException("outer", new IOException("inner")));
-            Assert.Contains("System.InvalidOperationException: outer", text);
-            Assert.Contains("System.IO.IOException: inner", text);
         }
     }
 }

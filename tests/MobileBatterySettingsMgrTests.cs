@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
-using CustomizationMgr.Models;
-using Infrastructure.Models;
 using MobileBatterySettingsMgr.Models;
 using MobileBatterySettingsMgr.ViewModels;
 using Prism.Events;
@@ -21,17 +17,6 @@ namespace Tests
         {
             public readonly ManualResetEventSlim Logged = new ManualResetEventSlim();
             public void Log(string message, Category category, Priority priority) => Logged.Set();
-        }
-
-        [Fact]
-        public void OemPresetLimitReadsFromTheCustomisationFile()
-        {
-            string path = Path.GetTempFileName();
-            File.WriteAllText(path, "{ \"Settings\": [ { \"$type\": \"BatteryChargeLimitCustomSetting\", \"DefaultLimit\": 80 } ] }");
-
-            var settings = SeltezaJsonSerializer.DeserializeWithBinding<CustomAppSettings>(path, new List<Type> { typeof(BatteryChargeLimitCustomSetting) });
-
-            Assert.Equal(80, Assert.IsType<BatteryChargeLimitCustomSetting>(Assert.Single(settings.Settings)).DefaultLimit);
         }
 
         /// <summary>

@@ -45,9 +45,7 @@ namespace Tests
             public readonly Dictionary<Type, Type> Singletons = new Dictionary<Type, Type>();
             public IContainerRegistry RegisterInstance(Type type, object instance) => this;
             public IContainerRegistry RegisterSingleton(Type from, Type to) { Singletons[from] = to; return this; }
-            public IContainerRegistry Register(Type from, Type to) => this;
             public IContainerRegistry Register(Type from, Type to, string name) => this;
-            public bool IsRegistered(Type type) => Singletons.ContainsKey(type);
         }
 
         private class Card

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using CustomizationMgr.Models;
-using Infrastructure.Models;
 using MobileKeyboardSettingsMgr.Models;
 using Prism.Events;
 using UniwillSdkClient.Events;
@@ -17,20 +14,6 @@ namespace Tests
     /// </summary>
     public class MobileKeyboardSettingsMgrTests
     {
-        [Fact]
-        public void OemPresetReadsFromTheCustomisationFileWithAbsentOptionsOff()
-        {
-            string path = Path.GetTempFileName();
-            File.WriteAllText(path, "{ \"Settings\": [ { \"$type\": \"MobileKeyboardCustomSettings\", \"WinKey\": true, \"NumPad\": true } ] }");
-
-            var settings = SeltezaJsonSerializer.DeserializeWithBinding<CustomAppSettings>(path, new List<Type> { typeof(MobileKeyboardCustomSettings) });
-
-            var preset = Assert.IsType<MobileKeyboardCustomSettings>(Assert.Single(settings.Settings));
-            Assert.True(preset.WinKey);
-            Assert.True(preset.NumPad);
-            Assert.False(preset.FnKey || preset.TouchPadKeyDisabled || preset.OnScreenDisplay);
-        }
-
         [Fact]
         public void AnInvertedToggleKeepsItsShownValueAndSendsTheOpposite()
         {

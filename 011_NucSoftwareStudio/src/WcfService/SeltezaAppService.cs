@@ -2,6 +2,8 @@ using System;
 using System.ServiceModel;
 using System.Windows;
 using System.Windows.Threading;
+using Prism.Events;
+using UniwillSdkClient.Events;
 
 namespace NucSoftwareStudio.WcfService
 {
@@ -20,13 +22,22 @@ namespace NucSoftwareStudio.WcfService
         public const string ENDPOINT = "SeltezaTrayAppEndpoint";
         public const string ADDRESS = URI + @"/" + ENDPOINT;
 
+        private readonly IEventAggregator _events;
+
+        public SeltezaAppService(IEventAggregator events)
+        {
+            _events = events;
+        }
+
         public void ShowMainWindow()
         {
             // The work is queued until the UI is idle because the call arrives on a WCF thread;
-            // restoring from minimized comes before Show and Activate.
+            // restoring from minimized comes before Show and Activate. Polling resumes, as a
+            // window hidden to the tray is shown again with its state unchanged.
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle,
             new Action(() =>
             {
+                _events.GetEvent<SubscribeEvent>().Publish(true);
                 Application.Current.MainWindow.WindowState = WindowState.Normal;
                 Application.Current.MainWindow.Show();
                 Application.Current.MainWindow.Activate();

@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel;
 using NucSoftwareStudio.Interfaces;
 using System.ServiceModel.Channels;
+using Prism.Events;
 
 namespace NucSoftwareStudio.WcfService
 {
@@ -14,9 +15,9 @@ namespace NucSoftwareStudio.WcfService
         /// Opening the host at construction fails if another process already listens on this pipe
         /// address.
         /// </summary>
-        public SeltezaAppServiceManager()
+        public SeltezaAppServiceManager(IEventAggregator events)
         {
-            _seltezaAppService = new SeltezaAppService();
+            _seltezaAppService = new SeltezaAppService(events);
             _serviceHost = new ServiceHost(_seltezaAppService, new Uri(SeltezaAppService.URI));
             _serviceHost.AddServiceEndpoint(typeof(ISeltezaAppServiceContract), new NetNamedPipeBinding(), "SeltezaTrayAppEndpoint");
             _serviceHost.Open();

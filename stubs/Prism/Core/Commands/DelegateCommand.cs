@@ -1,81 +1,46 @@
-// Stand-in for Prism's DelegateCommand and DelegateCommand<T>.
+// Stand-in for Prism's DelegateCommand and DelegateCommand<T>. No caller gives a can-execute
+// condition, so a command can always run.
 using System;
-using System.Threading;
 using System.Windows.Input;
 
 namespace Prism.Commands
 {
     public abstract class DelegateCommandBase : ICommand
     {
-        private readonly SynchronizationContext _syncContext = SynchronizationContext.Current;
-
         public event EventHandler CanExecuteChanged;
 
-        bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
+        bool ICommand.CanExecute(object parameter) => true;
 
         void ICommand.Execute(object parameter) => Execute(parameter);
 
-        protected abstract bool CanExecute(object parameter);
-
         protected abstract void Execute(object parameter);
-
-        public void RaiseCanExecuteChanged()
-        {
-            var handler = CanExecuteChanged;
-            if (handler == null)
-                return;
-            if (_syncContext != null && _syncContext != SynchronizationContext.Current)
-                _syncContext.Post(_ => handler(this, EventArgs.Empty), null);
-            else
-                handler(this, EventArgs.Empty);
-        }
     }
 
     public class DelegateCommand : DelegateCommandBase
     {
         private readonly Action _executeMethod;
-        private readonly Func<bool> _canExecuteMethod;
 
-        public DelegateCommand(Action executeMethod) : this(executeMethod, () => true)
-        {
-        }
-
-        public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
+        public DelegateCommand(Action executeMethod)
         {
             _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
-            _canExecuteMethod = canExecuteMethod ?? throw new ArgumentNullException(nameof(canExecuteMethod));
         }
 
         public void Execute() => _executeMethod();
 
-        public bool CanExecute() => _canExecuteMethod();
-
         protected override void Execute(object parameter) => Execute();
-
-        protected override bool CanExecute(object parameter) => CanExecute();
     }
 
     public class DelegateCommand<T> : DelegateCommandBase
     {
         private readonly Action<T> _executeMethod;
-        private readonly Func<T, bool> _canExecuteMethod;
 
-        public DelegateCommand(Action<T> executeMethod) : this(executeMethod, _ => true)
-        {
-        }
-
-        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
+        public DelegateCommand(Action<T> executeMethod)
         {
             _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
-            _canExecuteMethod = canExecuteMethod ?? throw new ArgumentNullException(nameof(canExecuteMethod));
         }
 
         public void Execute(T parameter) => _executeMethod(parameter);
 
-        public bool CanExecute(T parameter) => _canExecuteMethod(parameter);
-
         protected override void Execute(object parameter) => Execute((T)parameter);
-
-        protected override bool CanExecute(object parameter) => CanExecute((T)parameter);
     }
 }

@@ -6,15 +6,13 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace Prism.Events
 {
     public enum ThreadOption
     {
         PublisherThread,
-        UIThread,
-        BackgroundThread
+        UIThread
     }
 
     public class SubscriptionToken
@@ -59,9 +57,6 @@ namespace Prism.Events
                     case ThreadOption.UIThread when SynchronizationContext != null && SynchronizationContext.Current != SynchronizationContext:
                         SynchronizationContext.Post(_ => Invoke(action, arguments), null);
                         break;
-                    case ThreadOption.BackgroundThread:
-                        Task.Run(() => Invoke(action, arguments));
-                        break;
                     default:
                         Invoke(action, arguments);
                         break;
@@ -85,18 +80,6 @@ namespace Prism.Events
         {
             lock (_subscriptions)
                 _subscriptions.RemoveAll(s => s.Token == token);
-        }
-
-        protected void InternalUnsubscribe(Delegate action)
-        {
-            lock (_subscriptions)
-                _subscriptions.RemoveAll(s => Equals(s.GetAction(), action));
-        }
-
-        protected bool InternalContains(Delegate action)
-        {
-            lock (_subscriptions)
-                return _subscriptions.Any(s => Equals(s.GetAction(), action));
         }
 
         /// <summary>
@@ -156,8 +139,6 @@ namespace Prism.Events
             => InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive);
 
         public void Publish() => InternalPublish();
-
-        public void Unsubscribe(Action subscriber) => InternalUnsubscribe(subscriber);
     }
 
     public class PubSubEvent<TPayload> : EventBase
@@ -175,9 +156,5 @@ namespace Prism.Events
             => InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive);
 
         public void Publish(TPayload payload) => InternalPublish(payload);
-
-        public void Unsubscribe(Action<TPayload> subscriber) => InternalUnsubscribe(subscriber);
-
-        public bool Contains(Action<TPayload> subscriber) => InternalContains(subscriber);
     }
 }

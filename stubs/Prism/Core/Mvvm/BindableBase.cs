@@ -1,5 +1,4 @@
 // Stand-in for Prism's BindableBase: INotifyPropertyChanged with SetProperty and RaisePropertyChanged.
-using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -15,16 +14,6 @@ namespace Prism.Mvvm
             if (EqualityComparer<T>.Default.Equals(storage, value))
                 return false;
             storage = value;
-            RaisePropertyChanged(propertyName);
-            return true;
-        }
-
-        protected virtual bool SetProperty<T>(ref T storage, T value, Action onChanged, [CallerMemberName] string propertyName = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(storage, value))
-                return false;
-            storage = value;
-            onChanged?.Invoke();
             RaisePropertyChanged(propertyName);
             return true;
         }

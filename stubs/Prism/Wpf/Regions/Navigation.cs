@@ -14,14 +14,10 @@ namespace Prism.Regions
     public interface IRegionCollection
     {
         IRegion this[string regionName] { get; }
-
-        bool ContainsRegionWithName(string regionName);
     }
 
     public interface IRegion
     {
-        string Name { get; }
-
         void RequestNavigate(string target);
 
         void RequestNavigate(string target, NavigationParameters navigationParameters);

@@ -35,8 +35,6 @@ namespace Prism.Regions
                 ? region
                 : throw new KeyNotFoundException("The region manager does not contain the " + regionName + " region.");
 
-        bool IRegionCollection.ContainsRegionWithName(string regionName) => _regions.ContainsKey(regionName);
-
         public static string GetRegionName(DependencyObject regionTarget) => (string)regionTarget.GetValue(RegionNameProperty);
 
         public static void SetRegionName(DependencyObject regionTarget, string regionName) => regionTarget.SetValue(RegionNameProperty, regionName);
@@ -61,7 +59,7 @@ namespace Prism.Regions
         {
             if (_current == null || !(e.NewValue is string name) || name.Length == 0)
                 return;
-            var region = new Region(name, d, _current);
+            var region = new Region(d, _current);
             _current._regions[name] = region;
             if (_current._registeredViews.TryGetValue(name, out List<Type> types))
             {
@@ -88,16 +86,13 @@ namespace Prism.Regions
         private readonly ObservableCollection<object> _views = new ObservableCollection<object>();
         private object _activeView;
 
-        public Region(string name, DependencyObject host, RegionManager manager)
+        public Region(DependencyObject host, RegionManager manager)
         {
-            Name = name;
             _host = host;
             _manager = manager;
             if (host is ItemsControl itemsControl)
                 itemsControl.ItemsSource = _views;
         }
-
-        public string Name { get; }
 
         public void Add(object view)
         {

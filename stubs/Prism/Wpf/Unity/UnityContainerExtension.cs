@@ -26,19 +26,11 @@ namespace Prism.Unity
             return this;
         }
 
-        public IContainerRegistry Register(Type from, Type to)
-        {
-            Instance.RegisterType(from, to);
-            return this;
-        }
-
         public IContainerRegistry Register(Type from, Type to, string name)
         {
             Instance.RegisterType(from, to, name);
             return this;
         }
-
-        public bool IsRegistered(Type type) => Instance.IsRegistered(type);
 
         /// <summary>The view type registered for navigation under this name, or null.</summary>
         public Type GetNavigationType(string name)
