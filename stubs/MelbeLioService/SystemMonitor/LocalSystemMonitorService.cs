@@ -1,7 +1,7 @@
 // Stand-in for the desktop-side Windows service's system monitor: once subscribed, it pushes the
 // readings of this machine to the subscriber's callback every two seconds, taken from what .NET
 // Framework can read here (WMI, performance counters, DriveInfo). A part the machine lacks (battery,
-// graphics adapter) is null; a value the machine does not give is empty.
+// graphics adapter) is null; a value the machine does not give is empty, a temperature null.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -102,8 +102,8 @@ namespace MelbeLio.SystemMonitor
         }
 
         /// <summary>
-        /// Temperature and usage come with every reading, empty where unknown, as the monitor reads
-        /// them without a check.
+        /// Temperature and usage come with every reading, as the monitor reads them without a check;
+        /// an unknown temperature is null, which the monitor shows as none (text it cannot read shows -1).
         /// </summary>
         private Dictionary<string, string> ReadProcessor()
         {
@@ -124,7 +124,7 @@ namespace MelbeLio.SystemMonitor
                 ["Name"] = Text(processor, "Name"),
                 ["CurrentClockSpeed"] = Text(processor, "CurrentClockSpeed"),
                 ["MaxClockSpeed"] = Text(processor, "MaxClockSpeed"),
-                ["CurrentTemperature"] = kelvin == "" ? "" : Number(double.Parse(kelvin, CultureInfo.InvariantCulture) - KELVIN_AT_ZERO_CELSIUS) + " C",
+                ["CurrentTemperature"] = kelvin == "" ? null : Number(double.Parse(kelvin, CultureInfo.InvariantCulture) - KELVIN_AT_ZERO_CELSIUS) + " C",
                 ["CurrentUsage"] = usage
             };
         }
@@ -139,7 +139,7 @@ namespace MelbeLio.SystemMonitor
             {
                 ["Name"] = Text(adapter, "Name"),
                 ["Memory"] = double.TryParse(Text(adapter, "AdapterRAM"), NumberStyles.Float, CultureInfo.InvariantCulture, out double bytes) ? Gigabytes(bytes) : "",
-                ["Temperature"] = "",
+                ["Temperature"] = null,
                 ["Usage"] = ""
             }).ToList();
             if (gpus.Count > 0)
