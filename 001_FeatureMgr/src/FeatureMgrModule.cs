@@ -20,11 +20,12 @@ namespace FeatureMgr
             // Publish that profile manager uses the FeatureSettings type for profiles data
             containerProvider.Resolve<IEventAggregator>().GetEvent<Infrastructure.Events.FeatureProfileTypeEvent>().Publish(typeof(Infrastructure.Models.FeatureSettings));
 
+            // Load Localized Content
+            // before the navigation below: the profiles page reads its text as it is built.
+            containerProvider.Resolve<ICustomResourceManager>()?.LoadComponentStrings("FeatureMgr");
+
             // Navigate to the profiles feature page
             containerProvider.Resolve<IRegionManager>().Regions["MainContentRegion"].RequestNavigate("ProfilesView");
-
-            // Load Localized Content
-            containerProvider.Resolve<ICustomResourceManager>()?.LoadComponentStrings("FeatureMgr");
         }
     }
 }
