@@ -22,6 +22,7 @@ public partial class MobilePerformanceMgrModule : IModule
 {
     private IRegionManager? _regionMgr;
     private IContainerRegistry? _containerRegistry;
+    private IContainerProvider? _containerProvider;
 
     /// <summary>
     /// STYLE_PATH is a const, so it already has its value when this static field is built, even
@@ -38,6 +39,7 @@ public partial class MobilePerformanceMgrModule : IModule
     public void OnInitialized(IContainerProvider containerProvider)
     {
         // Subscribe to the FeaturesEvents
+        _containerProvider = containerProvider;
         _regionMgr = containerProvider.Resolve<IRegionManager>();
         // The subscription keeps a strong reference, so this module stays alive for as long as the
         // aggregator does. LoadRegions runs on whatever thread publishes FeaturesEvent, so it must

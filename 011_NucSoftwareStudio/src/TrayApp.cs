@@ -12,6 +12,7 @@ using NucSoftwareStudio.Interfaces;
 using System.Windows.Forms;
 using NucSoftwareStudio.Models;
 using NucSoftwareStudio.Models.TrayApp;
+using NucSoftwareStudio.ViewModels;
 using UniwillSdkClient.Events;
 using CustomizationMgr.Models;
 using System.Drawing.Text;
@@ -31,6 +32,7 @@ namespace NucSoftwareStudio
         private const int LED_PROFILES_MENU_INDEX = 4;
         private readonly OsdNotificationManager _osdManager = new OsdNotificationManager();
         private Window _mainWindow;
+        private MainWindowViewModel _mainWindowViewModel;
         private readonly NotifyIcon _trayIcon;
 
         private readonly IEventAggregator _events;
@@ -43,12 +45,13 @@ namespace NucSoftwareStudio
 
             _events = events;
             // Prism subscribes with weak references by default; the singleton registration keeps
-            // this instance alive to receive these events.
-            _events.GetEvent<AddTrayAppMenuItemsEvent>().Subscribe(AddPerformancePresets);
-            _events.GetEvent<WmiProfileChangedEvent>().Subscribe(LedProfileChanged);
-            _events.GetEvent<ArduinoProfileChangedEvent>().Subscribe(LedProfileChanged);
-            _events.GetEvent<ArduinoLedProfilesChangedEvent>().Subscribe(UpdateLedProfiles);
-            _events.GetEvent<WmiLedProfilesChangedEvent>().Subscribe(UpdateLedProfiles);
+            // this instance alive to receive these events. The menu is changed on the UI thread,
+            // whatever thread publishes.
+            _events.GetEvent<AddTrayAppMenuItemsEvent>().Subscribe(AddPerformancePresets, ThreadOption.UIThread);
+            _events.GetEvent<WmiProfileChangedEvent>().Subscribe(LedProfileChanged, ThreadOption.UIThread);
+            _events.GetEvent<ArduinoProfileChangedEvent>().Subscribe(LedProfileChanged, ThreadOption.UIThread);
+            _events.GetEvent<ArduinoLedProfilesChangedEvent>().Subscribe(UpdateLedProfiles, ThreadOption.UIThread);
+            _events.GetEvent<WmiLedProfilesChangedEvent>().Subscribe(UpdateLedProfiles, ThreadOption.UIThread);
 
             _osdManager.Start(_events);
             // Both lists must be set before ReformatMenu below, which reads their Count.
@@ -127,8 +130,9 @@ namespace NucSoftwareStudio
 
 
             // Each optional section adds its own leading separator and is left out entirely when
-            // its list is empty.
-            if (_ledProfiles.Count > 0)
+            // its list is empty. Both act on the device, so they wait for the licence agreement.
+            bool eulaAccepted = _mainWindowViewModel != null && !_mainWindowViewModel.ShowEula;
+            if (eulaAccepted && _ledProfiles.Count > 0)
             {
                 menuStrip.Items.Add(new ToolStripSeparator() { Padding = new Padding(10) });
 
@@ -146,7 +150,7 @@ namespace NucSoftwareStudio
                 }
             }
 
-            if (_performancePresets.Count > 0)
+            if (eulaAccepted && _performancePresets.Count > 0)
             {
                 menuStrip.Items.Add(new ToolStripSeparator() { Padding = new Padding(10) });
                 foreach (var preset in _performancePresets)
@@ -172,6 +176,18 @@ namespace NucSoftwareStudio
         public void SetMainWindow(Window MainWindow)
         {
             _mainWindow = MainWindow;
+            // The main window's view model holds the licence agreement's state; accepting it
+            // brings the device items into the menu.
+            _mainWindowViewModel = MainWindow.DataContext as MainWindowViewModel;
+            if (_mainWindowViewModel != null)
+            {
+                _mainWindowViewModel.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(MainWindowViewModel.ShowEula))
+                        ReformatMenu();
+                };
+            }
+            ReformatMenu();
         }
 
         private void TrayIcon_MouseClick(object sender, MouseEventArgs e)
