@@ -10,15 +10,16 @@ namespace UniwillSdkClient.UniwillService
     public partial class UniwillServiceClient
     {
         /// <summary>
-        /// One mode of each type, all at the panel's neutral settings; the index is the slot.
+        /// One mode of each type, in the type's order, all at the panel's neutral settings; the
+        /// index is the slot.
         /// </summary>
         private static readonly DisplayModeType[] DISPLAY_MODE_SLOTS =
         {
             DisplayModeType.None,
+            DisplayModeType.Custom,
             DisplayModeType.Gaming,
             DisplayModeType.Movie,
-            DisplayModeType.TopsUp,
-            DisplayModeType.Custom
+            DisplayModeType.TopsUp
         };
 
         private readonly List<DisplayMode> _displayModes = DISPLAY_MODE_SLOTS.Select((type, index) => DefaultDisplayMode(type, index)).ToList();
