@@ -1,5 +1,7 @@
 using MobileKeyboardLedMgr.Constants;
+using MobileKeyboardLedMgr.Events;
 using MobileKeyboardLedMgr.Models.DormeNo;
+using Prism.Commands;
 using Prism.Events;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -40,6 +42,11 @@ namespace MobileKeyboardLedMgr.Models
         /// </summary>
         public List<int> Keys => _keys.Where(k => k.On).Select(k => k.Index).ToList();
 
+        /// <summary>
+        /// Chosen in the page's list: the keyboard preview paints the group's keys.
+        /// </summary>
+        public DelegateCommand Select { get; }
+
         public KeyGroup(IEventAggregator events, RGBKeyboardCapabilities keyboardType, string name, Color color, List<int> keys = null)
         {
             _events = events;
@@ -54,6 +61,7 @@ namespace MobileKeyboardLedMgr.Models
             }
             KeyboardUiData = new KeyboardUiData(null, keyboardType) { SelectedColor = color };
             KeyboardUiData.ApplyPattern(_keys);
+            Select = new DelegateCommand(() => _events.GetEvent<KeyGroupSelectedEvent>().Publish(this));
         }
 
         public KeyGroup DeepCopy()

@@ -293,6 +293,7 @@ namespace MobileKeyboardLedMgr.Models
                 ApplyPattern(value);
                 SelectedColors = SelectedProfile.Pattern.SelectedColors;
                 SelectedColor = SelectedColors[0];
+                KeyboardUiData.Editable = value == RGBKeyboardEffect.KC;
                 EnableSave = true;
                 RaisePropertyChanged(nameof(SelectedEffect));
                 Refresh();
@@ -643,7 +644,7 @@ namespace MobileKeyboardLedMgr.Models
         {
             // The launcher is looked for in a sibling folder of this executable's folder: for an
             // exe in C:\App\Bin it resolves to C:\App\SeltezaOnStartupLauncher\.
-            string projectAuroraAppPath = Path.Combine(Directory.GetParent(Path.GetDirectoryName(Environment.GetCommandLineArgs()[0]))?.FullName, @"SeltezaOnStartupLauncher\");
+            string projectAuroraAppPath = Path.Combine(Directory.GetParent(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory))?.FullName, @"SeltezaOnStartupLauncher\");
 
             try
             {
@@ -1515,6 +1516,7 @@ namespace MobileKeyboardLedMgr.Models
         private void OpenPaintModeEditorWindow()
         {
             EditInPaintMode = true;
+            KeyboardUiData.Editable = SelectedEffect == RGBKeyboardEffect.KC;
         }
 
         private void ClosePaintModeEditorWindow()

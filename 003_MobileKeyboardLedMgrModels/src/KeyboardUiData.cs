@@ -55,6 +55,7 @@ namespace MobileKeyboardLedMgr.Models
                 }
             }
             PaintKey = new DelegateCommand<KeyUiData>(Paint);
+            _events?.GetEvent<KeyGroupSelectedEvent>().Subscribe(PaintKeyGroup);
         }
 
         /// <summary>
@@ -97,6 +98,22 @@ namespace MobileKeyboardLedMgr.Models
             {
                 ids.Add(otherHalf);
             }
+            Paint(ids, on);
+        }
+
+        /// <summary>
+        /// A key group chosen on the page: its keys are lit in SelectedColor, as a click paints one key.
+        /// </summary>
+        private void PaintKeyGroup(KeyGroup group)
+        {
+            if (Editable)
+            {
+                Paint(group.Keys, true);
+            }
+        }
+
+        private void Paint(List<int> ids, bool on)
+        {
             foreach (KeyUiData keyTile in Rows.SelectMany(r => r).Where(t => ids.Contains(t.Id)))
             {
                 keyTile.On = on;

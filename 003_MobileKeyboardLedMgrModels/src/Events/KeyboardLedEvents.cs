@@ -1,3 +1,4 @@
+using MobileKeyboardLedMgr.Models;
 using MobileKeyboardLedMgr.Models.Profiles;
 using Prism.Events;
 
@@ -14,6 +15,13 @@ namespace MobileKeyboardLedMgr.Events
     /// A key of the preview was painted, so the profile has changes to save.
     /// </summary>
     public class EnableSaveEvent : PubSubEvent
+    {
+    }
+
+    /// <summary>
+    /// A key group was chosen in the list; the keyboard preview paints its keys.
+    /// </summary>
+    public class KeyGroupSelectedEvent : PubSubEvent<KeyGroup>
     {
     }
 
