@@ -192,7 +192,8 @@ namespace NucLedMgr.WMI.Models
         private bool _ledsLoaded;
         /// <summary>
         /// Publishing LedsLoadedEvent on every set, including false, lets listeners hold commands
-        /// until the LEDs are populated.
+        /// until the LEDs are populated. Once it is true, the current settings go to the LED
+        /// service, which gets no change published before (SendLed).
         /// </summary>
         public bool LedsLoaded             // lets LedService know when the led data has been converted and populated so commands can be sent
         {
@@ -200,6 +201,10 @@ namespace NucLedMgr.WMI.Models
             set
             {
                 SetProperty(ref _ledsLoaded, value);
+                if (value)
+                {
+                    SetLeds();
+                }
                 _events.GetEvent<LedsLoadedEvent>().Publish(value);
             }
         }

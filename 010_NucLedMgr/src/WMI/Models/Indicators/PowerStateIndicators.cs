@@ -54,9 +54,14 @@ namespace NucLedMgr.WMI.Models.Indicators
     /// <summary>
     /// The colour of each power state is read from its settings (the red index is 3 from the
     /// state's start), the way Led.InitializeColor writes it for the LED's colour type and model.
+    /// The states are the indicator's own: a colour written into one is kept until the settings
+    /// give the state another colour.
     /// </summary>
     public class PowerStateIndicator_Multi : Indicator
     {
+        private readonly PowerState_Multi[] _states = new PowerState_Multi[4];
+        private readonly Color[] _settingsColors = new Color[4];
+
         public PowerStateIndicator_Multi()
         {
         }
@@ -114,7 +119,13 @@ namespace NucLedMgr.WMI.Models.Indicators
                     color.CurrentColor = red == 0 ? DualColor.ColorBlue : red == 1 ? DualColor.ColorWhiteAmber : Colors.Black;
                     break;
             }
-            return new PowerState_Multi { ColorSetting = color };
+            int state = redIndex / 6;
+            if (_states[state] == null || _settingsColors[state] != color.CurrentColor)
+            {
+                _settingsColors[state] = color.CurrentColor;
+                _states[state] = new PowerState_Multi { ColorSetting = color };
+            }
+            return _states[state];
         }
 
         private int GetValue(int index)
