@@ -267,6 +267,14 @@ namespace NucLedMgr.WMI.Models
             get { return _selectedBehavior; }
             set
             {
+                // A picked behaviour goes into the behaviour setting of the indicator and power
+                // state shown, where it has one.
+                ControlItem setting = value == null ? null : GetSetting(GetSettingIndexes().Behavior);
+                if (setting != null)
+                {
+                    setting.Value = value.Value;
+                    value = setting;
+                }
                 SetProperty(ref _selectedBehavior, value);
 
                 if (_events != null)
