@@ -62,7 +62,7 @@ namespace UniwillSdkClient.UniwillService
             _lastBatteryPercent = percent;
             if (reachedFull)
             {
-                PublishSafely(() => _events.GetEvent<BatteryStateEvent>().Publish(BatteryState.At100Percent));
+                _events.GetEvent<BatteryStateEvent>().Publish(BatteryState.At100Percent);
             }
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the laptop vendor's SDK client and its device: the system readings the device sends
 // while the app is subscribed, taken from what .NET Framework can read of this machine (Environment,
-// DriveInfo, network statistics, performance counters and WMI). A value this machine does not give
-// is left out, and a reading with no values is not sent. The keys of each reading (units as sent):
+// DriveInfo, network statistics, performance counters and WMI; stubs/Shared/LocalReadings.cs). A value
+// this machine does not give is left out, and a reading with no values is not sent. The keys of each
+// reading (units as sent):
 //   HardwareInfo: OSVersion, Manufacturer, ProductName, BiosVersion, ProcessorType,
 //                 ProcessorL2CacheSize (KB), iGpuType, dGpuType
 //   Cpu: Usage, Temperature (degrees Celsius), CurrentClockSpeed (MHz), MaxClockSpeed (MHz)
@@ -16,14 +17,13 @@
 // Numbers are in invariant culture; Usage is in percent.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Management;
 using System.Net.NetworkInformation;
 using System.Threading;
 using Infrastructure.Utilities;
+using Stubs.Shared;
+using static Stubs.Shared.LocalReadings;
 using UniwillSdkClient.Enums;
 using UniwillSdkClient.Events;
 
@@ -37,15 +37,11 @@ namespace UniwillSdkClient.UniwillService
         /// </summary>
         private const uint NO_RUN_TIME_ESTIMATE = 71582788;
         private const int MAX_STORAGE_READINGS = 4;
-        private const double KELVIN_AT_ZERO_CELSIUS = 273.15;
         private const string WMI_SCOPE = @"root\WMI";
 
-        private readonly object _readingGate = new object();
         private Timer _readingTimer;
-        private bool _readingsOn;
         private volatile bool _hardwareInfoDue;
-        private PerformanceCounter _cpuCounter;
-        private readonly Dictionary<string, PerformanceCounter> _gpuCounters = new Dictionary<string, PerformanceCounter>();
+        private readonly LocalReadings _readings = new LocalReadings();
         private long _lastBytesSent;
         private long _lastBytesReceived;
         private DateTime _lastNetworkReading;
@@ -58,7 +54,6 @@ namespace UniwillSdkClient.UniwillService
         {
             lock (_lock)
             {
-                _readingsOn = subscribe;
                 if (subscribe)
                 {
                     _hardwareInfoDue = true;
@@ -67,7 +62,7 @@ namespace UniwillSdkClient.UniwillService
                     {
                         _readingTimer = new Timer(_ => TakeReadings());
                     }
-                    _readingTimer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
+                    _readingTimer.Change(TimeSpan.Zero, READING_INTERVAL);
                 }
                 else
                 {
@@ -77,49 +72,30 @@ namespace UniwillSdkClient.UniwillService
         }
 
         /// <summary>
-        /// One round of readings; a tick that comes while a round runs does nothing, and the round
-        /// sets the next tick when it ends.
+        /// One round of readings, every two seconds while subscribed.
         /// </summary>
         private void TakeReadings()
         {
-            if (!Monitor.TryEnter(_readingGate))
+            bool hardwareInfoDue;
+            lock (_lock)
             {
-                return;
+                hardwareInfoDue = _hardwareInfoDue;
+                _hardwareInfoDue = false;
             }
-            try
+            if (hardwareInfoDue)
             {
-                bool hardwareInfoDue;
-                lock (_lock)
-                {
-                    hardwareInfoDue = _hardwareInfoDue;
-                    _hardwareInfoDue = false;
-                }
-                if (hardwareInfoDue)
-                {
-                    SendReading(SysMonType.HardwareInfo, ReadHardwareInfo());
-                }
-                SendReading(SysMonType.Cpu, ReadCpu());
-                SendReading(SysMonType.IGpu, ReadGpu());
-                SendReading(SysMonType.Memory, ReadMemory());
-                SendReading(SysMonType.Network, ReadNetwork());
-                foreach (var storage in ReadStorage())
-                {
-                    SendReading(SysMonType.Storage, storage);
-                }
-                ReadBattery();
-                SendReading(SysMonType.Fan, ReadFans());
+                SendReading(SysMonType.HardwareInfo, ReadHardwareInfo());
             }
-            finally
+            SendReading(SysMonType.Cpu, ReadCpu());
+            SendReading(SysMonType.IGpu, ReadGpu());
+            SendReading(SysMonType.Memory, ReadMemory());
+            SendReading(SysMonType.Network, ReadNetwork());
+            foreach (var storage in ReadStorage())
             {
-                Monitor.Exit(_readingGate);
-                lock (_lock)
-                {
-                    if (_readingsOn)
-                    {
-                        _readingTimer.Change(_hardwareInfoDue ? TimeSpan.Zero : READING_INTERVAL, Timeout.InfiniteTimeSpan);
-                    }
-                }
+                SendReading(SysMonType.Storage, storage);
             }
+            ReadBattery();
+            SendReading(SysMonType.Fan, ReadFans());
         }
 
         /// <summary>
@@ -130,23 +106,7 @@ namespace UniwillSdkClient.UniwillService
         {
             if (data.Count > 0 && !_hardwareInfoDue)
             {
-                PublishSafely(() => _events.GetEvent<MobileSystemDataChangeEvent>().Publish(new SystemMonitorData { DataType = type, Data = data }));
-            }
-        }
-
-        /// <summary>
-        /// The device's events come from its own thread; a subscriber that fails there must not stop
-        /// the device.
-        /// </summary>
-        private static void PublishSafely(Action publish)
-        {
-            try
-            {
-                publish();
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteLine(ex);
+                _events.GetEvent<MobileSystemDataChangeEvent>().Publish(new SystemMonitorData { DataType = type, Data = data });
             }
         }
 
@@ -170,20 +130,8 @@ namespace UniwillSdkClient.UniwillService
         private Dictionary<string, string> ReadCpu()
         {
             var data = new Dictionary<string, string>();
-            try
-            {
-                _cpuCounter = _cpuCounter ?? new PerformanceCounter("Processor", "% Processor Time", "_Total");
-                data["Usage"] = Number(_cpuCounter.NextValue());
-            }
-            catch (Exception)
-            {
-                // No such counter here: no usage.
-            }
-            var zone = Query("SELECT Temperature FROM Win32_PerfFormattedData_Counters_ThermalZoneInformation").FirstOrDefault();
-            if (zone?["Temperature"] != null)
-            {
-                data["Temperature"] = Number(Convert.ToDouble(zone["Temperature"]) - KELVIN_AT_ZERO_CELSIUS);
-            }
+            Add(data, "Usage", _readings.CpuUsage());
+            Add(data, "Temperature", CpuTemperature());
             var processor = Query("SELECT CurrentClockSpeed, MaxClockSpeed FROM Win32_Processor").FirstOrDefault();
             Add(data, "CurrentClockSpeed", processor?["CurrentClockSpeed"], " MHz");
             Add(data, "MaxClockSpeed", processor?["MaxClockSpeed"], " MHz");
@@ -191,52 +139,23 @@ namespace UniwillSdkClient.UniwillService
         }
 
         /// <summary>
-        /// The 3D engine load of all graphics adapters together, from the GPU Engine counters; sent
-        /// as the integrated GPU's reading.
+        /// The 3D engine load of all graphics adapters together, sent as the integrated GPU's reading.
         /// </summary>
         private Dictionary<string, string> ReadGpu()
         {
             var data = new Dictionary<string, string>();
-            try
-            {
-                var instances = new PerformanceCounterCategory("GPU Engine").GetInstanceNames().Where(n => n.EndsWith("engtype_3D")).ToList();
-                foreach (var gone in _gpuCounters.Keys.Except(instances).ToList())
-                {
-                    _gpuCounters[gone].Dispose();
-                    _gpuCounters.Remove(gone);
-                }
-                float usage = 0;
-                foreach (var instance in instances)
-                {
-                    if (!_gpuCounters.TryGetValue(instance, out var counter))
-                    {
-                        _gpuCounters[instance] = counter = new PerformanceCounter("GPU Engine", "Utilization Percentage", instance, true);
-                    }
-                    usage += counter.NextValue();
-                }
-                if (instances.Count > 0)
-                {
-                    data["Usage"] = Number(Math.Min(usage, 100));
-                }
-            }
-            catch (Exception)
-            {
-                // No GPU counters here, or an engine went away while being read: no usage this time.
-            }
+            Add(data, "Usage", _readings.GpuUsage());
             return data;
         }
 
         private Dictionary<string, string> ReadMemory()
         {
             var data = new Dictionary<string, string>();
-            var os = Query("SELECT TotalVisibleMemorySize, FreePhysicalMemory FROM Win32_OperatingSystem").FirstOrDefault();
-            double totalKb = Convert.ToDouble(os?["TotalVisibleMemorySize"]);
-            double freeKb = Convert.ToDouble(os?["FreePhysicalMemory"]);
-            if (totalKb > 0)
+            if (Memory(out double total, out double free))
             {
-                data["Usage"] = Number((totalKb - freeKb) / totalKb * 100);
-                data["TotalMemory"] = Gigabytes(totalKb * 1024);
-                data["AvailableMemory"] = Gigabytes(freeKb * 1024);
+                data["Usage"] = Percent(total - free, total);
+                data["TotalMemory"] = Gigabytes(total) + " GB";
+                data["AvailableMemory"] = Gigabytes(free) + " GB";
             }
             return data;
         }
@@ -282,26 +201,14 @@ namespace UniwillSdkClient.UniwillService
         /// </summary>
         private List<Dictionary<string, string>> ReadStorage()
         {
-            var readings = new List<Dictionary<string, string>>();
-            try
+            return FixedDrives().Take(MAX_STORAGE_READINGS).Select((drive, index) => new Dictionary<string, string>
             {
-                foreach (var drive in DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Fixed && d.IsReady && d.TotalSize > 0).Take(MAX_STORAGE_READINGS))
-                {
-                    readings.Add(new Dictionary<string, string>
-                    {
-                        ["Index"] = readings.Count.ToString(CultureInfo.InvariantCulture),
-                        ["Usage"] = Number((double)(drive.TotalSize - drive.TotalFreeSpace) / drive.TotalSize * 100),
-                        ["Name"] = drive.Name,
-                        ["TotalSize"] = Gigabytes(drive.TotalSize),
-                        ["FreeSpace"] = Gigabytes(drive.TotalFreeSpace)
-                    });
-                }
-            }
-            catch (Exception)
-            {
-                // A drive that went away while being read: the readings taken so far are sent.
-            }
-            return readings;
+                ["Index"] = index.ToString(CultureInfo.InvariantCulture),
+                ["Usage"] = Percent(drive.TotalSize - drive.FreeSpace, drive.TotalSize),
+                ["Name"] = drive.Name,
+                ["TotalSize"] = Gigabytes(drive.TotalSize) + " GB",
+                ["FreeSpace"] = Gigabytes(drive.FreeSpace) + " GB"
+            }).ToList();
         }
 
         /// <summary>
@@ -374,24 +281,6 @@ namespace UniwillSdkClient.UniwillService
             return data;
         }
 
-        /// <summary>
-        /// The objects a WMI query finds; none where this machine has no WMI or no such class.
-        /// </summary>
-        private static List<ManagementBaseObject> Query(string query, string scope = null)
-        {
-            try
-            {
-                using (var searcher = scope == null ? new ManagementObjectSearcher(query) : new ManagementObjectSearcher(scope, query))
-                {
-                    return searcher.Get().Cast<ManagementBaseObject>().ToList();
-                }
-            }
-            catch (Exception)
-            {
-                return new List<ManagementBaseObject>();
-            }
-        }
-
         private static void Add(Dictionary<string, string> data, string key, object value, string unit = "")
         {
             string text = value?.ToString().Trim();
@@ -399,16 +288,6 @@ namespace UniwillSdkClient.UniwillService
             {
                 data[key] = text + unit;
             }
-        }
-
-        private static string Number(double value)
-        {
-            return value.ToString("0.#", CultureInfo.InvariantCulture);
-        }
-
-        private static string Gigabytes(double bytes)
-        {
-            return Number(bytes / (1024 * 1024 * 1024)) + " GB";
         }
     }
 }

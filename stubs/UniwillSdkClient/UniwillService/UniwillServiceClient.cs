@@ -1,6 +1,8 @@
 // Stand-in for the laptop vendor's SDK client and its device: the connection to the device's service.
 // The device lives in memory: what a call sets, the matching call gets back, and callers always get
 // copies, as from a service. Each area of the device is in its own file of this partial class.
+using System;
+using System.Diagnostics;
 using Prism.Events;
 using UniwillSdkClient.Events;
 
@@ -22,6 +24,22 @@ namespace UniwillSdkClient.UniwillService
         {
             _events = events;
             _events.GetEvent<SubscribeEvent>().Subscribe(OnSubscribe, ThreadOption.PublisherThread, true);
+        }
+
+        /// <summary>
+        /// The device's events come from its own thread; a subscriber that fails there must not stop
+        /// the device.
+        /// </summary>
+        private static void PublishSafely(Action publish)
+        {
+            try
+            {
+                publish();
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(ex);
+            }
         }
     }
 }
