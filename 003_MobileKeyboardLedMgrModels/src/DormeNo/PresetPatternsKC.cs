@@ -1,3 +1,4 @@
+using Infrastructure.Helpers;
 using MobileKeyboardLedMgr.Constants;
 using MobileKeyboardLedMgr.Interfaces;
 using MobileKeyboardLedMgr.Models.Profiles;

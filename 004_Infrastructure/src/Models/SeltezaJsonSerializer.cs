@@ -11,9 +11,9 @@ namespace Infrastructure.Models
     /// </summary>
     public static class SeltezaJsonSerializer
     {
-        public static void Serialize(object value, string path, JsonSerializerSettings settings = null)
+        public static void Serialize(object value, string path)
         {
-            File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented, settings ?? new JsonSerializerSettings()));
+            File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented, new JsonSerializerSettings()));
         }
 
         /// <summary>
@@ -24,9 +24,9 @@ namespace Infrastructure.Models
             return JsonConvert.DeserializeObject<T>(File.ReadAllText(path), settings ?? BindingSettings(knownTypes));
         }
 
-        public static void SerializeWithBinding(object value, string path, List<Type> knownTypes, JsonSerializerSettings settings = null)
+        public static void SerializeWithBinding(object value, string path, List<Type> knownTypes)
         {
-            File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented, settings ?? BindingSettings(knownTypes)));
+            File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented, BindingSettings(knownTypes)));
         }
 
         public static T DeserializeWithBinding<T>(string path, List<Type> knownTypes, JsonSerializerSettings settings = null)

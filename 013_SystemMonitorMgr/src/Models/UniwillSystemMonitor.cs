@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using Infrastructure.Helpers;
 using Infrastructure.Converters;
 using Infrastructure.Events;
 using Infrastructure.Models;

@@ -17,13 +17,11 @@ namespace NucLedMgr.Arduino.Models
     public class SerialDeviceClient
     {
         private readonly IEventAggregator _events;
-        private readonly ILoggerFacade _logger;
         private readonly IArduinoClient _client;
 
         public SerialDeviceClient(IEventAggregator events, ILoggerFacade logger, IArduinoClient client)
         {
             _events = events;
-            _logger = logger;
             _client = client;
             _client.PatternsReported += status => _events.GetEvent<CurrentArduinoPatternsEvent>().Publish(status);
             _client.ButtonStatusChanged += status => _events.GetEvent<CurrentArduinoButtonStatusEvent>().Publish(status);

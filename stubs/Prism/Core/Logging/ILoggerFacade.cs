@@ -3,18 +3,14 @@ namespace Prism.Logging
 {
     public enum Category
     {
-        Debug,
         Exception,
-        Info,
-        Warn
+        Info
     }
 
     public enum Priority
     {
-        None,
         High,
-        Medium,
-        Low
+        Medium
     }
 
     public interface ILoggerFacade

@@ -35,8 +35,6 @@ namespace Prism.Regions
                 ? region
                 : throw new KeyNotFoundException("The region manager does not contain the " + regionName + " region.");
 
-        public static string GetRegionName(DependencyObject regionTarget) => (string)regionTarget.GetValue(RegionNameProperty);
-
         public static void SetRegionName(DependencyObject regionTarget, string regionName) => regionTarget.SetValue(RegionNameProperty, regionName);
 
         /// <summary>The view is added to the region now if it exists, else when its host appears.</summary>

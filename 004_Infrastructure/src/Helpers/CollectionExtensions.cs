@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SystemMonitorMgr.Helpers
+namespace Infrastructure.Helpers
 {
     public static class CollectionExtensions
     {
