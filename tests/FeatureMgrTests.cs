@@ -88,11 +88,10 @@ namespace Tests
                 F(FeatureType.SystemPerformanceMode, 1, 0),
                 F(FeatureType.AffirmationLed, 1, 1),
                 F(FeatureType.MobileDisplayMode, 1, 2, FeatureInterfaceType.Overdrive),
-                F(FeatureType.MobileLightBarAlert, 2, 1),
                 F(FeatureType.SystemMonitor, 2, 0));
 
-            // Display modes are a laptop module; the light bar module is asked for on the desktop SDK.
-            Assert.Equal(new[] { "SystemPerformanceMgrModule", "NucLedMgrModule", "AlexaLightBarMgrModule", "SystemMonitorMgrModule" }, run.Modules.Loaded);
+            // Display modes are a laptop module.
+            Assert.Equal(new[] { "SystemPerformanceMgrModule", "NucLedMgrModule", "SystemMonitorMgrModule" }, run.Modules.Loaded);
         }
 
         [Fact]

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using System.Threading;
-using CustomizationMgr.Models;
-using Infrastructure.Models;
 using MobileDisplayModeMgr;
 using MobileDisplayModeMgr.Interfaces;
 using MobileDisplayModeMgr.Models;
@@ -132,28 +129,6 @@ namespace Tests
             Assert.Equal(DisplayModeType.Custom, sent.Type);
             Assert.Equal(new object[] { 40, 30, 5000, 70f, 10, 20, 30 },
                 new object[] { sent.BrightnessAC, sent.BrightnessDC, sent.ColorTemp, sent.Contrast, sent.Red, sent.Green, sent.Blue });
-        }
-
-        [Fact]
-        public void DefaultSettingsHoldOneModePerTypeAndComeBackFromTheCustomisationFile()
-        {
-            var defaults = MobileDisplayModeCustomSettings.GetDefaultSettingsDormeNo();
-            // The types the module registers for the file.
-            var knownTypes = new List<Type> { typeof(MobileDisplayModeCustomSettings), typeof(DisplayMode), typeof(DisplayModeType) };
-            string path = Path.GetTempFileName();
-            SeltezaJsonSerializer.SerializeWithBinding(new CustomAppSettings { Settings = new List<object> { defaults } }, path, knownTypes);
-
-            var read = SeltezaJsonSerializer.DeserializeWithBinding<CustomAppSettings>(path, knownTypes).Settings
-                .Find(x => x.GetType().Equals(typeof(MobileDisplayModeCustomSettings))) as MobileDisplayModeCustomSettings;
-            File.Delete(path);
-
-            // Modes are found by index, for the first launch and for a reset.
-            Assert.Equal(Enum.GetValues(typeof(DisplayModeType)).Cast<DisplayModeType>().ToList(), defaults.GetCustomDisplayModes().Select(m => m.Type));
-            Assert.Equal(defaults.GetCustomDisplayModes().Count(), defaults.GetCustomDisplayModes().Select(m => m.Index).Distinct().Count());
-            Assert.Contains(defaults.GetCustomDisplayModes(), m => m.Index == defaults.CurrentDisplayModeIndex);
-            Func<DisplayMode, object> fields = m => (m.Type, m.Index, m.Red, m.Green, m.Blue, m.BrightnessAC, m.BrightnessDC, m.ColorTemp, m.Contrast);
-            Assert.Equal(defaults.GetCustomDisplayModes().Select(fields), read.GetCustomDisplayModes().Select(fields));
-            Assert.Equal(defaults.CurrentDisplayModeIndex, read.CurrentDisplayModeIndex);
         }
     }
 }

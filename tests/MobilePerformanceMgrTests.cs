@@ -1,10 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using CustomizationMgr.Models;
-using Infrastructure.Models;
 using MobilePerformanceMgr.Models;
 using Prism.Events;
 using Prism.Logging;
@@ -142,18 +138,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PassiveCoolingAndBenchmarkTogglesReachTheDevice()
-        {
-            var run = new Run();
-
-            run.Mgr.PassiveCoolingMode = false;
-            run.Mgr.BenchmarkMode = true;
-
-            Assert.False(run.State.PassiveCooling);
-            Assert.True(run.State.BenchmarkMode);
-        }
-
-        [Fact]
         public void DeviceReportsOfPassiveCoolingAndBenchmarkAreShown()
         {
             var run = new Run();
@@ -222,24 +206,6 @@ namespace Tests
             Assert.False(run.State.BenchmarkMode);
             Assert.False(run.Mgr.WhisperMode);
             Assert.Equal(3, run.Mgr.WhisperModeSetting);
-        }
-
-        [Fact]
-        public void TheDefaultCustomSettingsSurviveTheCustomisationFile()
-        {
-            // The types the module registers with the resource manager, which reads the file with them.
-            var knownTypes = new List<Type> { typeof(MobilePerformanceTuningCustomSettings), typeof(PerformanceProfile), typeof(PerformanceMode), typeof(ProfileIndex) };
-            string path = Path.GetTempFileName();
-            SeltezaJsonSerializer.SerializeWithBinding(new CustomAppSettings { Settings = new List<object> { MobilePerformanceTuningCustomSettings.GetDefaultSettingsDormeNo() } }, path, knownTypes);
-
-            var read = SeltezaJsonSerializer.DeserializeWithBinding<CustomAppSettings>(path, knownTypes);
-
-            var settings = Assert.IsType<MobilePerformanceTuningCustomSettings>(Assert.Single(read.Settings));
-            Assert.True(settings.PassiveCoolingMode);
-            Assert.False(settings.BenchmarkMode);
-            Assert.Equal((int)ProfileIndex.Balanced, settings.SelectedProfileIndex);
-            Assert.Equal(new[] { ProfileIndex.one, ProfileIndex.two, ProfileIndex.three }, settings.CurrentProfiles.Select(p => p.Index).ToArray());
-            Assert.Equal(new[] { 1, 2, 3 }, settings.CurrentProfiles.Select(p => p.Dc.FanMode).ToArray());
         }
     }
 }

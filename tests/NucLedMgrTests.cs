@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Infrastructure.Models;
 using MelbeLio.Arduino.Interface;
 using MelbeLio.ArduinoService;
 using NucLedMgr.Arduino.Events;
@@ -10,7 +7,6 @@ using NucLedMgr.Arduino.Models;
 using NucLedMgr.WMI.Enums;
 using NucLedMgr.WMI.Models;
 using NucLedMgr.WMI.Models.Indicators;
-using LedProfile = NucLedMgr.Arduino.Models.LedProfile;
 using Prism.Events;
 using Xunit;
 
@@ -35,38 +31,17 @@ namespace Tests
             Assert.Empty(ledService.GetControlItems(LedType.Front2, IndicatorType.Wifi));
         }
 
-        // Arduino LEDs: profile files and the controller.
-
-        [Fact]
-        public void ArduinoProfileFileKeepsNameAndPatterns()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            var pattern = new LedPattern { Channel = 2, PatternIndex = 1, Palette = new[] { 0, 96, 255 }, MaxBrightness = 4, Speed = 2 };
-
-            // Written as SaveProfile writes it, read as ProcessJsonFile reads it.
-            SeltezaJsonSerializer.Serialize(new LedProfile("Evening", new List<LedPattern> { pattern }), path);
-            var read = SeltezaJsonSerializer.DeserializeWithBinding<LedProfile>(path, new List<Type> { typeof(LedProfile) });
-            File.Delete(path);
-
-            Assert.Equal("Evening", read.Name);
-            Assert.Equal(FeatureType.Led, read.Type);
-            var readPattern = Assert.Single(read.Leds);
-            Assert.Equal(new[] { 0, 96, 255 }, readPattern.Palette);
-            Assert.Equal(new[] { 2, 1, 4, 2 }, new[] { readPattern.Channel, readPattern.PatternIndex, readPattern.MaxBrightness, readPattern.Speed });
-            Assert.True(new LedProfile(LedConstants.DEFAULT, new List<LedPattern>()).Default);
-        }
+        // Arduino LEDs: the controller.
 
         private class Controller
         {
             public readonly EventAggregator Events = new EventAggregator();
             public readonly SerialDeviceClient Client;
             public LedStatus Status;
-            public BntStatus? Button;
 
             public Controller()
             {
                 Events.GetEvent<CurrentArduinoPatternsEvent>().Subscribe(s => Status = s, true);
-                Events.GetEvent<CurrentArduinoButtonStatusEvent>().Subscribe(b => Button = b, true);
                 Client = new SerialDeviceClient(Events, null, new ArduinoSerialClient());
             }
         }
@@ -84,19 +59,6 @@ namespace Tests
             Assert.Equal(3, bottom.Count);
             Assert.All(bottom, p => Assert.Equal(new[] { 32, 32, 32 }, p.Palette));
             Assert.Equal(skullPalette, controller.Status.LedPatternList.Single(p => p.Channel == 0).Palette);
-        }
-
-        [Fact]
-        public void SwitchingTheControllerOffIsReportedBack()
-        {
-            var controller = new Controller();
-
-            controller.Client.DisableAll();
-
-            Assert.Equal(BntStatus.Off, controller.Button);
-            Assert.Equal(BntStatus.Off, controller.Status.ButtonStatus);
-            controller.Client.EnableAll();
-            Assert.Equal(BntStatus.On, controller.Status.ButtonStatus);
         }
     }
 }

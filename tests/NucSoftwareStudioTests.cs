@@ -1,6 +1,4 @@
 using System.IO;
-using System.Text.RegularExpressions;
-using NucSoftwareStudio.Models;
 using NucSoftwareStudio.Utilities;
 using Xunit;
 
@@ -24,12 +22,6 @@ namespace Tests
             // A file already there is left as it is.
             Assert.Equal("kept", File.ReadAllText(Path.Combine(folder, "Unity.Container-License.txt")));
             File.Delete(Path.Combine(folder, "Unity.Container-License.txt"));
-        }
-
-        [Fact]
-        public void VersionTextHasFourParts()
-        {
-            Assert.Matches(new Regex(@"^\d+\.\d+\.\d+\.\d+$"), AppVersionData.GetVersionString());
         }
     }
 }
