@@ -161,5 +161,24 @@ namespace Tests
                 File.Delete(Path.Combine(ApplicationConstants.GetProfileFolderPath(), "Profiles", name + ".json"));
             }
         }
+
+        [Fact]
+        public void SettingsSavedWithNoProfileSelectedGoToTheListedDefaultProfile()
+        {
+            var events = new EventAggregator();
+            var profiles = new ProfileManager(events, null, new FakeUserSettings());
+            events.GetEvent<FeatureProfileTypeEvent>().Publish(typeof(FeatureSettings));
+            try
+            {
+                events.GetEvent<SaveFeatureSettingsEvent>().Publish(new FeatureSettings(FeatureType.SystemMonitor));
+
+                Assert.Equal(new[] { "default" }, profiles.GetProfileNames());
+                Assert.Equal(FeatureType.SystemMonitor, Assert.Single(profiles.SelectedProfile.FeatureSettings).Type);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(ApplicationConstants.GetProfileFolderPath(), "Profiles", "default.json"));
+            }
+        }
     }
 }

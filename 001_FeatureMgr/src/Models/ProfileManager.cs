@@ -254,10 +254,10 @@ namespace FeatureMgr.Models
             }
             else
             {
-                // With no profile selected, this makes a profile named "default" that is never
-                // added to the profile list, so GetProfileNames does not show it, though its file
-                // is written.
-                SelectedProfile = new ProfileFeatureList("default");
+                // With no profile selected, the settings go into the listed profile named "default",
+                // made when there is none.
+                AddNewProfile("default");
+                SelectedProfile = GetProfileByName("default");
                 SelectedProfile.AddFeatureSettings(settings);
             }
 

@@ -170,6 +170,7 @@ namespace FeatureMgr.ViewModels
                 // bitmap is disposed.
                 var stream = new MemoryStream();
                 seltezaBitMap.Save(stream, ImageFormat.Png);
+                stream.Position = 0;
 
                 SeltezaIcon = BitmapFrame.Create(stream);
             }
