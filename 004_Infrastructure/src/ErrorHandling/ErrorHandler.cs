@@ -63,16 +63,20 @@ namespace Infrastructure.ErrorHandling
         }
 
         /// <summary>
-        /// Errors that arrive before SetPrompt stay queued and are shown once a prompt is set.
+        /// Errors that arrive before SetPrompt, or while the prompt shows another, stay queued and
+        /// are shown once a prompt is set, or free again.
         /// </summary>
         private static void ShowNextMessage()
         {
-            if (ErrorHandler._prompt != null && ErrorHandler._errors != null && ErrorHandler._errors.Count != 0)
+            if (ErrorHandler._prompt != null && ErrorHandler._prompt.Visibility != System.Windows.Visibility.Visible && ErrorHandler._errors != null && ErrorHandler._errors.Count != 0)
             {
                 var errorInfo = ErrorHandler._errors.Dequeue();
-                // An entry with no message is consumed without showing anything.
+                // An entry with no message is consumed without showing anything, and the next one is shown.
                 if (string.IsNullOrEmpty(errorInfo.Message))
+                {
+                    ShowNextMessage();
                     return;
+                }
 
                 string message = (errorInfo.MessageIsKey ? Infrastructure.Converters.ResourceDictionaryConverter.GetString(errorInfo.Message) : errorInfo.Message);
 

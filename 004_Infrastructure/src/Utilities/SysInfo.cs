@@ -42,14 +42,17 @@ namespace Infrastructure.Utilities
         /// </summary>
         public static string GetItem(SysItemName itemName)
         {
-            ManagementObjectSearcher search = new ManagementObjectSearcher("SELECT * FROM " + itemName.Value);
-            foreach (ManagementObject queryObj in search.Get())
+            using (ManagementObjectSearcher search = new ManagementObjectSearcher("SELECT * FROM " + itemName.Value))
+            using (ManagementObjectCollection results = search.Get())
             {
-                if (queryObj != null)
+                foreach (ManagementObject queryObj in results)
                 {
-                    if (queryObj[NAME] != null)
+                    if (queryObj != null)
                     {
-                        return queryObj[NAME].ToString();
+                        if (queryObj[NAME] != null)
+                        {
+                            return queryObj[NAME].ToString();
+                        }
                     }
                 }
             }

@@ -127,13 +127,12 @@ namespace Infrastructure.Views
         /// </summary>
         public void Reset(string message = "", ButtonOptions selectionType = ButtonOptions.AcceptClose, NotificationType promptType = NotificationType.BASIC, string messageFormat = "", object messageArguments = null, ICommand confirmCommand = null, ICommand cancelCommand = null, Visibility visibility = Visibility.Collapsed)
         {
-            // Message is set while MessageFormat still holds the previous value, and the Message
-            // handler reads it at that moment; MessageFormat must also be set before
+            // The Message handler reads MessageFormat, and MessageFormat must also be set before
             // MessageArguments, so keep this order.
+            MessageFormat = messageFormat;
             Message = message;
             SelectionType = selectionType;
             PromptType = promptType;
-            MessageFormat = messageFormat;
             MessageArguments = messageArguments;
             ConfirmCommand = confirmCommand;
             CancelCommand = cancelCommand;
@@ -165,7 +164,7 @@ namespace Infrastructure.Views
 
                             // Items become strings before formatting, so numeric specifiers such
                             // as {0:N2} in the format have no effect on them.
-                            var messageSubstitutions = ((object[])view.MessageArguments).Select(o =>
+                            var messageSubstitutions = ((System.Array)view.MessageArguments).Cast<object>().Select(o =>
                             {
                                 return o.ToString();
                             }).ToArray();
