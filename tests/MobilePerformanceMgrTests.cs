@@ -207,5 +207,18 @@ namespace Tests
             Assert.False(run.Mgr.WhisperMode);
             Assert.Equal(3, run.Mgr.WhisperModeSetting);
         }
+
+        [Fact]
+        public void EditingOneCopyOfTheDefaultSettingsLeavesTheNextCopyFactoryMade()
+        {
+            var edited = MobilePerformanceTuningCustomSettings.GetDefaultSettingsDormeNo();
+            edited.CurrentProfiles[0].Ac.CpuMode = 3;
+            edited.CurrentProfiles.RemoveAt(2);
+
+            var defaults = MobilePerformanceTuningCustomSettings.GetDefaultSettingsDormeNo();
+
+            Assert.Equal(3, defaults.CurrentProfiles.Count);
+            Assert.Equal(MobilePerformanceTuningConstants.PERFORMANCE_MODE, defaults.CurrentProfiles[0].Ac.CpuMode);
+        }
     }
 }

@@ -419,8 +419,8 @@ namespace MobilePerformanceMgr.Models
                     _events.GetEvent<OsdNotificationEvent>().Publish(
                     new KeyValuePair<OsdType, int>(OsdType.PerformanceMode, (int)_selectedProfile.Index));
                 }
-                _client.ApplyProfile(_selectedProfile.Index);
                 _client.UpdateProfile(_selectedProfile.Index, _selectedProfile.Ac, _selectedProfile.Dc);
+                _client.ApplyProfile(_selectedProfile.Index);
                 return;
             }
             // The backing field is set directly so the SelectedProfile setter does not send the

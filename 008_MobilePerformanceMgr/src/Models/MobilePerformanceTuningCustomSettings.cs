@@ -46,10 +46,10 @@ public static class MobilePerformanceTuningConstants
 public class MobilePerformanceTuningCustomSettings
 {
     /// <summary>
-    /// This single static collection is handed to every object that GetDefaultSettingsDormeNo
-    /// returns. A change to one default's CurrentProfiles shows up in all of them.
+    /// Made anew for every object that GetDefaultSettingsDormeNo returns, so a change to one
+    /// default's CurrentProfiles leaves the others as they were.
     /// </summary>
-    private static readonly ObservableCollection<PerformanceProfile> DORMENO_DEFAULT_CURRENT_PROFILES = new()
+    private static ObservableCollection<PerformanceProfile> DORMENO_DEFAULT_CURRENT_PROFILES => new()
     {
         new PerformanceProfile
         {
