@@ -900,8 +900,12 @@ namespace MobileKeyboardLedMgr.Models
             catch (Exception ex)
             {
                 _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
-                // On failure the profile has already been taken out of the list and is not put
-                // back.
+                // On failure the profile, already taken out of the list, is put back unless one
+                // with its name is there.
+                if (profile != null && GetProfileByName(profile.Name) == null)
+                {
+                    Profiles.Add(profile);
+                }
                 return;
             }
 
@@ -1330,7 +1334,7 @@ namespace MobileKeyboardLedMgr.Models
                 if (profile == selectedProfile)
                 {
                     // Only the profile that was selected before is passed as current, so it is
-                    // applied again and touched last in write time.
+                    // applied again.
                     SaveProfilesAsJson(profile, true);
                 }
                 else
@@ -1339,6 +1343,9 @@ namespace MobileKeyboardLedMgr.Models
                 }
                 SmallLoadScreen = false;
             }
+            // Profiles after the selected one were written later, so the selected one is touched
+            // last to stay the one restored at the next start-up.
+            UpdateProfileWriteTime(SelectedProfile?.Name);
             ProfilesSelected = false;
             ResetNewProfileBase();
             RaisePropertyChanged(nameof(Profiles));
