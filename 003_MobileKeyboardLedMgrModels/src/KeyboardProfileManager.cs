@@ -1251,9 +1251,11 @@ namespace MobileKeyboardLedMgr.Models
                 FullOpen = true,
                 Color = System.Drawing.Color.FromArgb(CurrentColor.A, CurrentColor.R, CurrentColor.G, CurrentColor.B)
             };
-            // The dialog result is not checked, so Cancel still applies the color that was shown,
-            // which marks the profile as changed.
-            colorPicker.ShowDialog();
+            // Cancel leaves the color and the save flag as they were.
+            if (colorPicker.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            {
+                return;
+            }
 
             System.Drawing.Color color = colorPicker.Color;
 
@@ -1277,8 +1279,8 @@ namespace MobileKeyboardLedMgr.Models
                 RemoveColorSelection(color);
                 SelectedColors = SelectedProfile.Pattern.SelectedColors;
                 // After a removal the selection moves to another selected color; with none left,
-                // SelectedColor becomes null and its setter throws.
-                SelectedColor = SelectedColors.FirstOrDefault(c => c.Index != color.Index && c.Selected);
+                // it stays on the color just removed.
+                SelectedColor = SelectedColors.FirstOrDefault(c => c.Index != color.Index && c.Selected) ?? color;
                 _patternMgr.ApplySelectedPattern();
             }
 

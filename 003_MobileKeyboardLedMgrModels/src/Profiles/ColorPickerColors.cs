@@ -207,14 +207,15 @@ namespace MobileKeyboardLedMgr.Models.Profiles
         private void SelectFromColorPicker()
         {
             // The Windows Forms dialog works with System.Drawing.Color, so the colour is converted
-            // both ways channel by channel, including alpha. The using block disposes the dialog.
+            // both ways channel by channel, including alpha. The using block disposes the dialog;
+            // Cancel publishes nothing.
             using (var newColor = new ColorDialog
             {
                 FullOpen = true,
                 Color = System.Drawing.Color.FromArgb(SelectedColor.A, SelectedColor.R, SelectedColor.G, SelectedColor.B)
             })
             {
-                newColor.ShowDialog();
+                if (newColor.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
                 var color = newColor.Color;
                 UpdateColor(Color.FromArgb(color.A, color.R, color.G, color.B));
