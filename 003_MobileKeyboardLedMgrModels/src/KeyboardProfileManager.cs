@@ -648,7 +648,7 @@ namespace MobileKeyboardLedMgr.Models
 
             try
             {
-                Process process = new Process
+                using Process process = new Process
                 {
                     StartInfo =
                     {
@@ -657,13 +657,13 @@ namespace MobileKeyboardLedMgr.Models
                         UseShellExecute = true
                     }
                 };
-                // Launch failures are caught and ignored, so the command does nothing visible when
+                // Launch failures are caught and logged, so the command does nothing visible when
                 // the launcher is missing.
                 process.Start();
             }
             catch (Exception ex)
             {
-
+                _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
             }
         }
 
