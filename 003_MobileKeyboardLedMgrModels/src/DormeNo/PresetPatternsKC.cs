@@ -139,7 +139,7 @@ public class PresetPatternsKC
     {
         var pattern = _settingsFileManager.CustomDefaultSettings?.DefaultPatterns?.Find(x => x.Effect == "Monocolor");
         SortedList<int, Color> colors;
-        if (pattern?.Colors != null)
+        if (pattern?.Colors?.Count > 0)
             colors = new SortedList<int, Color> { { 0, pattern.Colors[0] } };
         else
             colors = new SortedList<int, Color> { { 0, DefaultColors.MONOCOLOR } };
@@ -216,7 +216,7 @@ public class PresetPatternsKC
     {
         var pattern = _settingsFileManager.CustomDefaultSettings?.DefaultPatterns?.Find(x => x.Effect == "GamingMode");
         SortedList<int, Color> colors;
-        if (pattern?.Colors != null)
+        if (pattern?.Colors?.Count > 0)
             colors = new SortedList<int, Color> { { 0, pattern.Colors[0] } };
         else
             colors = new SortedList<int, Color> { { 0, DefaultColors.GAMING } };
@@ -868,9 +868,9 @@ public class PresetPatternsKC
                 // never ends.
                 do
                 {
-                    // Random.Next excludes its upper bound, so the last key of row 5 is never
-                    // drawn. Rows 0 to 5 cover the same six rows as KEYBOARD_ROW_COUNT_KC.
-                    randIndex = rand.Next(KeyboardCapabilities.GetFirstKeyInRow(keyboardType, 0), KeyboardCapabilities.GetLastKeyInRow(keyboardType, 5));
+                    // Random.Next excludes its upper bound, hence the + 1 for the last key of row 5.
+                    // Rows 0 to 5 cover the same six rows as KEYBOARD_ROW_COUNT_KC.
+                    randIndex = rand.Next(KeyboardCapabilities.GetFirstKeyInRow(keyboardType, 0), KeyboardCapabilities.GetLastKeyInRow(keyboardType, 5) + 1);
                 } while (updated.Contains(randIndex));
 
                 updated.Add(randIndex);
