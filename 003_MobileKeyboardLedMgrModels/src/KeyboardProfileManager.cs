@@ -648,7 +648,7 @@ namespace MobileKeyboardLedMgr.Models
 
             try
             {
-                Process process = new Process
+                using Process process = new Process
                 {
                     StartInfo =
                     {
@@ -657,13 +657,13 @@ namespace MobileKeyboardLedMgr.Models
                         UseShellExecute = true
                     }
                 };
-                // Launch failures are caught and ignored, so the command does nothing visible when
+                // Launch failures are caught and logged, so the command does nothing visible when
                 // the launcher is missing.
                 process.Start();
             }
             catch (Exception ex)
             {
-
+                _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
             }
         }
 
@@ -900,8 +900,12 @@ namespace MobileKeyboardLedMgr.Models
             catch (Exception ex)
             {
                 _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
-                // On failure the profile has already been taken out of the list and is not put
-                // back.
+                // On failure the profile, already taken out of the list, is put back unless one
+                // with its name is there.
+                if (profile != null && GetProfileByName(profile.Name) == null)
+                {
+                    Profiles.Add(profile);
+                }
                 return;
             }
 
@@ -1247,9 +1251,11 @@ namespace MobileKeyboardLedMgr.Models
                 FullOpen = true,
                 Color = System.Drawing.Color.FromArgb(CurrentColor.A, CurrentColor.R, CurrentColor.G, CurrentColor.B)
             };
-            // The dialog result is not checked, so Cancel still applies the color that was shown,
-            // which marks the profile as changed.
-            colorPicker.ShowDialog();
+            // Cancel leaves the color and the save flag as they were.
+            if (colorPicker.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            {
+                return;
+            }
 
             System.Drawing.Color color = colorPicker.Color;
 
@@ -1273,8 +1279,8 @@ namespace MobileKeyboardLedMgr.Models
                 RemoveColorSelection(color);
                 SelectedColors = SelectedProfile.Pattern.SelectedColors;
                 // After a removal the selection moves to another selected color; with none left,
-                // SelectedColor becomes null and its setter throws.
-                SelectedColor = SelectedColors.FirstOrDefault(c => c.Index != color.Index && c.Selected);
+                // it stays on the color just removed.
+                SelectedColor = SelectedColors.FirstOrDefault(c => c.Index != color.Index && c.Selected) ?? color;
                 _patternMgr.ApplySelectedPattern();
             }
 
@@ -1330,7 +1336,7 @@ namespace MobileKeyboardLedMgr.Models
                 if (profile == selectedProfile)
                 {
                     // Only the profile that was selected before is passed as current, so it is
-                    // applied again and touched last in write time.
+                    // applied again.
                     SaveProfilesAsJson(profile, true);
                 }
                 else
@@ -1339,6 +1345,9 @@ namespace MobileKeyboardLedMgr.Models
                 }
                 SmallLoadScreen = false;
             }
+            // Profiles after the selected one were written later, so the selected one is touched
+            // last to stay the one restored at the next start-up.
+            UpdateProfileWriteTime(SelectedProfile?.Name);
             ProfilesSelected = false;
             ResetNewProfileBase();
             RaisePropertyChanged(nameof(Profiles));
