@@ -127,12 +127,10 @@ namespace NucLedMgr.Arduino.Models
                     // Takes the numeric span of the version text and parses it invariantly so a
                     // comma decimal locale does not change it. A reply without digits makes Match
                     // empty and Parse throws inside the task.
-                    var fwVer = string.IsNullOrWhiteSpace(ver) ? Version : double.Parse(Regex.Match(ver, @"\d+.+\d").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    var fwVer = string.IsNullOrWhiteSpace(ver) ? Version : double.Parse(Regex.Match(ver, @"\d+(\.\d+)?").Value, System.Globalization.CultureInfo.InvariantCulture);
 
                     if (fwVer > Version)
                     {
-                        // Both palettes are replaced without raising PropertyChanged, so views
-                        // bound before this point keep the old values.
                         StandardColors = new ObservableCollection<Color>
                         {
                             Color.FromArgb(255, 255, 0, 0),
@@ -182,7 +180,11 @@ namespace NucLedMgr.Arduino.Models
                             Color.FromArgb(255, 85, 0, 171),
                             Color.FromArgb(255, 255, 105, 180),
                         };
-                    }                    
+                    }
+
+                    // Views bound before this point learn of the new palettes.
+                    RaisePropertyChanged(nameof(StandardColors));
+                    RaisePropertyChanged(nameof(RecentColors));
                 }
                 else
                 {
