@@ -122,6 +122,7 @@ namespace NucLedMgr.Arduino.Models
 
                     // Trigger update
                     _colorChangeDelegate(false);
+                    RaisePropertyChanged(SELECTED_COLOR_VALUE_PROPERTY);
                     RaisePropertyChanged(SELECTED_COLOR_PROPERTY);
                     RaisePropertyChanged(RECENT_COLORS_PROPERTY);
                 }
