@@ -197,7 +197,9 @@ namespace NucLedMgr.Arduino.Models
                 {
                     try
                     {
-                        _currentProfile = Profiles[0];
+                        // No profile file could be loaded: start from a new Default profile as
+                        // on first run.
+                        CreateFirstProfile();
                     }
                     catch (Exception e)
                     {
@@ -418,7 +420,7 @@ namespace NucLedMgr.Arduino.Models
         /// <param name="names">Names of the profiles we want to remove</param>
         public void RemoveProfiles(List<string> names)
         {
-            Task.Run(() =>
+            var firstPass = Task.Run(() =>
             {
                 foreach (var name in names)
                 {
@@ -444,9 +446,9 @@ namespace NucLedMgr.Arduino.Models
                 }
             });
 
-            // This second pass runs at the same time as the first one and deletes files only for
-            // names that are still in the list.
-            Task.Run(() =>
+            // This second pass runs after the first one and deletes files only for names that are
+            // still in the list.
+            firstPass.ContinueWith(t =>
             {
                 foreach (var name in names)
                 {
