@@ -121,6 +121,7 @@ namespace NucLedMgr.Arduino.ViewModels
         {
             RaisePropertyChanged(nameof(On));
             RaisePropertyChanged("ArduinoZones");
+            RaisePropertyChanged(nameof(PowerButton));
             RaisePropertyChanged(nameof(FrontPanel));
             RaisePropertyChanged(nameof(FrontConnectors));
             RaisePropertyChanged(nameof(LeftSide));
@@ -135,9 +136,7 @@ namespace NucLedMgr.Arduino.ViewModels
         {
             switch (Zone)
             {
-                // The Error zone, shown as PowerButton, gets no notification when its pattern
-                // changes.
-                case MonsterCoveZone.Error: break;
+                case MonsterCoveZone.Error: RaisePropertyChanged(nameof(PowerButton)); break;
                 case MonsterCoveZone.Skull: RaisePropertyChanged(nameof(FrontPanel)); break;
                 case MonsterCoveZone.BottomRight: RaisePropertyChanged(nameof(RightSide)); break;
                 case MonsterCoveZone.BottomLeft: RaisePropertyChanged(nameof(LeftSide)); break;

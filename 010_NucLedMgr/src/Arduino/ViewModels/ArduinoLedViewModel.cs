@@ -374,6 +374,7 @@ namespace NucLedMgr.Arduino.ViewModels
         {
             RaisePropertyChanged(nameof(On));
             RaisePropertyChanged(nameof(ArduinoZones));
+            RaisePropertyChanged(nameof(PowerButton));
             RaisePropertyChanged(nameof(FrontPanel));
             RaisePropertyChanged(nameof(FrontConnectors));
             RaisePropertyChanged(nameof(LeftSide));
@@ -381,14 +382,13 @@ namespace NucLedMgr.Arduino.ViewModels
             RaisePropertyChanged(nameof(SelectedProfile));
         }
 
-        /// <summary>
-        /// The Error zone (PowerButton) falls to the default branch, so its binding is not
-        /// refreshed by pattern events.
-        /// </summary>
         private void UpdateUiPattern(MonsterCoveZone Zone)
         {
             switch (Zone)
             {
+                case MonsterCoveZone.Error:
+                    RaisePropertyChanged(nameof(PowerButton));
+                    break;
                 case MonsterCoveZone.Skull:
                     RaisePropertyChanged(nameof(FrontPanel));
                     break;
