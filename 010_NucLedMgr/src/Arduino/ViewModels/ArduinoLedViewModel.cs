@@ -311,17 +311,23 @@ namespace NucLedMgr.Arduino.ViewModels
 
             Task.Run(() =>
             {
-                // Copies the base profile's JSON under the new name, then reloads it by that name
-                // so the current profile is the freshly created object.
-                this._patternMgr.ProcessJsonFile(this.NewProfileBase.Name, this.NewProfileName);
-                this._patternMgr.CurrentProfile = this._patternMgr.GetProfileByName(this.NewProfileName);
-                this._patternMgr.SaveProfile(this._patternMgr.CurrentProfile, true);
-
-                // The loading overlay is bound to the UI, so it is hidden through the dispatcher.
-                Application.Current.Dispatcher.Invoke(() =>
+                try
                 {
-                    this.SmallLoadScreen = false;
-                });
+                    // Copies the base profile's JSON under the new name, then reloads it by that name
+                    // so the current profile is the freshly created object.
+                    this._patternMgr.ProcessJsonFile(this.NewProfileBase.Name, this.NewProfileName);
+                    this._patternMgr.CurrentProfile = this._patternMgr.GetProfileByName(this.NewProfileName);
+                    this._patternMgr.SaveProfile(this._patternMgr.CurrentProfile, true).Wait();
+                }
+                finally
+                {
+                    // The loading overlay is bound to the UI, so it is hidden through the dispatcher,
+                    // also when the copy or the save failed.
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        this.SmallLoadScreen = false;
+                    });
+                }
 
                 RaisePropertyChanged(nameof(SelectedProfile));
             });
