@@ -417,9 +417,8 @@ namespace NucLedMgr.WMI.Models
                         _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(e), Category.Exception, Priority.High);
                     }
                 }
-                // If no profile was loaded, the null-conditional passes null to the collection
-                // constructor, which throws.
-                _currentSettings = new ObservableCollection<Led>(_currentProfile?.Leds);
+                // If no profile was loaded, there are no LEDs, and the model is marked Error below.
+                _currentSettings = new ObservableCollection<Led>(_currentProfile?.Leds ?? new List<Led>());
 
                 if (_currentSettings.Count > 0)                // settings collections has members
                 {
@@ -444,9 +443,8 @@ namespace NucLedMgr.WMI.Models
                 }
             }
             
-            // This dereferences _currentProfile without a null check, so every path above must
-            // leave a profile set.
-            _events.GetEvent<WmiProfileChangedEvent>().Publish(_currentProfile.Name);
+            // The name is null when no profile could be loaded.
+            _events.GetEvent<WmiProfileChangedEvent>().Publish(_currentProfile?.Name);
 
             foreach (Led led in _currentSettings)
             {
@@ -628,7 +626,7 @@ namespace NucLedMgr.WMI.Models
 
                 // Only the current profile gets its interfaces set here; other profiles get them
                 // lazily, the first time the CurrentProfile setter sees InterfacesSet == false.
-                foreach (Led l in _currentProfile.Leds) // prep for manipulation
+                foreach (Led l in _currentProfile?.Leds ?? new List<Led>()) // prep for manipulation
                 {
                     l.SetInterfaces(_events, _colorMgr, _client, _ledService);
                 }
