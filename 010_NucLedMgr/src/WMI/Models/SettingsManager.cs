@@ -754,10 +754,10 @@ namespace NucLedMgr.WMI.Models
                         PreviousProfiles.Remove(name);
                     }
                 }
-            });
-            // This second pass deletes files again for any listed names it still finds loaded, and
-            // it keeps the same rule of never deleting the last profile.
-            Task.Run(() =>
+                // The second pass runs once this one is done. It deletes files again for any listed
+                // names it still finds loaded, and it keeps the same rule of never deleting the
+                // last profile.
+            }).ContinueWith(t =>
             {
                 foreach (string name in names)
                 {
