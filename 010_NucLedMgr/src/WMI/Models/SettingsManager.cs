@@ -235,8 +235,7 @@ namespace NucLedMgr.WMI.Models
         private LedProfile _currentProfile;
         /// <summary>
         /// Assigning null falls back to the DEFAULT profile, or to the first profile if DEFAULT is
-        /// missing. The code below keys off the assigned value, so after a null assignment the
-        /// interface setup and event publishing are skipped.
+        /// missing, and that profile is applied as if it had been assigned.
         /// </summary>
         public LedProfile CurrentProfile
         {
@@ -255,6 +254,7 @@ namespace NucLedMgr.WMI.Models
                     {
                         SetProperty(ref _currentProfile, Profiles[0]);
                     }
+                    value = _currentProfile;
                 }
 
                 // Interfaces are set once per profile instance; the InterfacesSet flag stops

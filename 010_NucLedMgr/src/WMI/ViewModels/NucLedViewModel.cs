@@ -562,19 +562,19 @@ namespace NucLedMgr.WMI.ViewModels
 
         private void AddProfiles()
         {
-            // Nothing is created when no base profile is chosen. The loading overlay is only shown
-            // once that check has passed.
-            if (NewProfileBase == null)
+            // Nothing is created when no base profile is chosen or no name is given. The loading
+            // overlay is only shown once that check has passed.
+            if (NewProfileBase == null || string.IsNullOrWhiteSpace(NewProfileName))
                 return;
             SmallLoadScreen = true;
 
             Task.Run(() =>
             {
                 // The new profile is made from the base profile's file under the new name. It is
-                // then looked up by that name and made current, so a failed lookup leaves
-                // CurrentProfile null.
+                // then looked up by that name and made current; when it could not be made, the
+                // current profile stays.
                 _settingsMgr.ProcessJsonFile(NewProfileBase.Name, NewProfileName);
-                _settingsMgr.CurrentProfile = _settingsMgr.GetProfileByName(NewProfileName);
+                _settingsMgr.CurrentProfile = _settingsMgr.GetProfileByName(NewProfileName) ?? _settingsMgr.CurrentProfile;
                 _settingsMgr.SaveProfile(_settingsMgr.CurrentProfile, true);
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
