@@ -1144,7 +1144,7 @@ namespace NucLedMgr.WMI.Models
                     {
 
                         PowerStateIndicator_Multi myIndicator = new PowerStateIndicator_Multi(this.ColorType, controlItems, color);
-                        S0Supported = myIndicator.ReadyModeSupported && myIndicator.S5Supported;
+                        S0Supported = myIndicator.S0Supported;
 
                         return myIndicator;
                     }

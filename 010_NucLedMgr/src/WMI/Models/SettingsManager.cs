@@ -181,9 +181,7 @@ namespace NucLedMgr.WMI.Models
                 SetProperty(ref _selectedSetting, value);
                 if (SelectedSetting.SupportedIndicators != null)
                 {
-                    // The backing field is written directly, so no change notification is raised
-                    // for Indicators here.
-                    _indicators = new ObservableCollection<IIndicator>(SelectedSetting.SupportedIndicators.OrderBy(Indicator => Indicator.IndicatorType));
+                    Indicators = new ObservableCollection<IIndicator>(SelectedSetting.SupportedIndicators.OrderBy(Indicator => Indicator.IndicatorType));
                     _selectedSetting.GetIndicatorFromCollection();
                 }
             }
@@ -222,11 +220,9 @@ namespace NucLedMgr.WMI.Models
             get { return _currentSettings; }
             set
             {
-                SetProperty(ref _currentSettings, value);
-                // The collection is replaced after SetProperty, so the notification already raised
-                // refers to the unsorted collection. The sorted copy orders LEDs by LedType, which
+                // The sorted copy is what is stored and announced; it orders LEDs by LedType, which
                 // puts the power button at index 0.
-                _currentSettings = new ObservableCollection<Led>(_currentSettings.OrderBy(Led => Led.LedType));
+                SetProperty(ref _currentSettings, new ObservableCollection<Led>(value.OrderBy(Led => Led.LedType)));
 
                 PopulateLeds();
             }
