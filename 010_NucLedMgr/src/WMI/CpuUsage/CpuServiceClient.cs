@@ -68,6 +68,7 @@ namespace NucLedMgr.WMI.CpuUsage
             catch (Exception ex)
             {
                 _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
+                _proxy = null;
             }
         }
 
@@ -125,11 +126,12 @@ namespace NucLedMgr.WMI.CpuUsage
         private void FactoryFaulted(object sender, EventArgs e)
         {
             // A faulted factory cannot create channels, so both the proxy and the factory are
-            // aborted.
+            // aborted, and the factory is dropped so that a new one is built.
             try { ((IClientChannel)_proxy!).Abort(); }
             catch(Exception ex) { _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High); }
             try { _factory!.Abort(); }
             catch (Exception ex) { _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High); }
+            _factory = null;
             CreateProxy();
         }
     }
