@@ -181,9 +181,7 @@ namespace NucLedMgr.WMI.Models
                 SetProperty(ref _selectedSetting, value);
                 if (SelectedSetting.SupportedIndicators != null)
                 {
-                    // The backing field is written directly, so no change notification is raised
-                    // for Indicators here.
-                    _indicators = new ObservableCollection<IIndicator>(SelectedSetting.SupportedIndicators.OrderBy(Indicator => Indicator.IndicatorType));
+                    Indicators = new ObservableCollection<IIndicator>(SelectedSetting.SupportedIndicators.OrderBy(Indicator => Indicator.IndicatorType));
                     _selectedSetting.GetIndicatorFromCollection();
                 }
             }
@@ -222,11 +220,9 @@ namespace NucLedMgr.WMI.Models
             get { return _currentSettings; }
             set
             {
-                SetProperty(ref _currentSettings, value);
-                // The collection is replaced after SetProperty, so the notification already raised
-                // refers to the unsorted collection. The sorted copy orders LEDs by LedType, which
+                // The sorted copy is what is stored and announced; it orders LEDs by LedType, which
                 // puts the power button at index 0.
-                _currentSettings = new ObservableCollection<Led>(_currentSettings.OrderBy(Led => Led.LedType));
+                SetProperty(ref _currentSettings, new ObservableCollection<Led>(value.OrderBy(Led => Led.LedType)));
 
                 PopulateLeds();
             }
@@ -235,8 +231,7 @@ namespace NucLedMgr.WMI.Models
         private LedProfile _currentProfile;
         /// <summary>
         /// Assigning null falls back to the DEFAULT profile, or to the first profile if DEFAULT is
-        /// missing. The code below keys off the assigned value, so after a null assignment the
-        /// interface setup and event publishing are skipped.
+        /// missing, and that profile is applied as if it had been assigned.
         /// </summary>
         public LedProfile CurrentProfile
         {
@@ -255,6 +250,7 @@ namespace NucLedMgr.WMI.Models
                     {
                         SetProperty(ref _currentProfile, Profiles[0]);
                     }
+                    value = _currentProfile;
                 }
 
                 // Interfaces are set once per profile instance; the InterfacesSet flag stops
@@ -417,9 +413,8 @@ namespace NucLedMgr.WMI.Models
                         _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(e), Category.Exception, Priority.High);
                     }
                 }
-                // If no profile was loaded, the null-conditional passes null to the collection
-                // constructor, which throws.
-                _currentSettings = new ObservableCollection<Led>(_currentProfile?.Leds);
+                // If no profile was loaded, there are no LEDs, and the model is marked Error below.
+                _currentSettings = new ObservableCollection<Led>(_currentProfile?.Leds ?? new List<Led>());
 
                 if (_currentSettings.Count > 0)                // settings collections has members
                 {
@@ -444,9 +439,8 @@ namespace NucLedMgr.WMI.Models
                 }
             }
             
-            // This dereferences _currentProfile without a null check, so every path above must
-            // leave a profile set.
-            _events.GetEvent<WmiProfileChangedEvent>().Publish(_currentProfile.Name);
+            // The name is null when no profile could be loaded.
+            _events.GetEvent<WmiProfileChangedEvent>().Publish(_currentProfile?.Name);
 
             foreach (Led led in _currentSettings)
             {
@@ -628,7 +622,7 @@ namespace NucLedMgr.WMI.Models
 
                 // Only the current profile gets its interfaces set here; other profiles get them
                 // lazily, the first time the CurrentProfile setter sees InterfacesSet == false.
-                foreach (Led l in _currentProfile.Leds) // prep for manipulation
+                foreach (Led l in _currentProfile?.Leds ?? new List<Led>()) // prep for manipulation
                 {
                     l.SetInterfaces(_events, _colorMgr, _client, _ledService);
                 }
@@ -756,10 +750,10 @@ namespace NucLedMgr.WMI.Models
                         PreviousProfiles.Remove(name);
                     }
                 }
-            });
-            // This second pass deletes files again for any listed names it still finds loaded, and
-            // it keeps the same rule of never deleting the last profile.
-            Task.Run(() =>
+                // The second pass runs once this one is done. It deletes files again for any listed
+                // names it still finds loaded, and it keeps the same rule of never deleting the
+                // last profile.
+            }).ContinueWith(t =>
             {
                 foreach (string name in names)
                 {
