@@ -96,7 +96,10 @@ namespace NucLedMgr.WMI.CpuUsage
                     Thread.Sleep(CpuServiceConstants.UPDATE_TIMER);
                     CpuUsage = cpuCounter.NextValue();
                 }
-                catch {}
+                catch (Exception ex)
+                {
+                    _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
+                }
                 if (CpuLeds.Count > 0)
                     updateColors();
                 await Task.Delay(TimeSpan.FromMilliseconds(CpuServiceConstants.UPDATE_TIMER));

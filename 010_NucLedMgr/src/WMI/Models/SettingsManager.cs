@@ -404,16 +404,17 @@ namespace NucLedMgr.WMI.Models
                 {
                     try
                     {
-                        // With no profiles, Profiles[0] throws; the exception is logged,
-                        // _currentProfile stays null, and the constructor carries on.
-                        _currentProfile = Profiles[0];
+                        // No profile file could be loaded: start from a new Default profile as
+                        // on first run.
+                        CreateFirstProfile();
                     }
                     catch (Exception e)
                     {
                         _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(e), Category.Exception, Priority.High);
                     }
                 }
-                // If no profile was loaded, there are no LEDs, and the model is marked Error below.
+                // If still no profile could be made, there are no LEDs, and the model is marked
+                // Error below.
                 _currentSettings = new ObservableCollection<Led>(_currentProfile?.Leds ?? new List<Led>());
 
                 if (_currentSettings.Count > 0)                // settings collections has members
