@@ -200,8 +200,8 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
             uint capabilities,
                  colorTemperatures;
 
-            // A failed call is retried once. Only the call's success is checked, so the returned
-            // capability masks, including supported color temperatures, are not inspected.
+            // A failed call is retried once. Support needs a successful call that reports at least
+            // one color temperature.
             if (!GetMonitorCapabilities(physicalMonitor.hPhysicalMonitor, out capabilities, out colorTemperatures))
             {
                 if (!GetMonitorCapabilities(physicalMonitor.hPhysicalMonitor, out capabilities, out colorTemperatures))
@@ -210,12 +210,12 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                 }
                 else
                 {
-                    return true;
+                    return colorTemperatures != 0;
                 }
             }
             else
             {
-                return true;
+                return colorTemperatures != 0;
             }
         }
 
@@ -361,9 +361,8 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                     return false;
                 }
             }
-            // This is reached when the query succeeds but returns no rows, so an empty result
-            // still reports WMI brightness as available.
-            return true;
+            // This is reached when the query succeeds but returns no rows: no WMI brightness.
+            return false;
         }
 
 
@@ -439,16 +438,15 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                     {                        
                         // The first argument is UInt32.MaxValue and the second is the requested
                         // level, truncated toward zero by the cast. Only the first returned
-                        // instance is used, because of the break.
+                        // instance is used.
                         o.InvokeMethod("WmiSetBrightness", new Object[] { UInt32.MaxValue, (UInt32)brightness });
-                        break;
+                        return true;
                     }
                 }
             }
-            // This returns true whenever no exception is thrown, even if the query found no
-            // instance and nothing was set. Unlike the getters, a failing query here is not
-            // caught, so the exception reaches the caller.
-            return true;
+            // The query found no instance, so nothing was set. Unlike the getters, a failing
+            // query here is not caught, so the exception reaches the caller.
+            return false;
         }
 
         /// <summary>
