@@ -791,10 +791,13 @@ namespace SystemPerformanceMgr.ViewModels
             _tauValues = new DoubleCollection();
             foreach (var value in _performanceModeManager.TauValues)
             {
+                // The list is kept up to the last value not above Max_Tau. For example, 1, 2, 4,
+                // 8, 16 with Max_Tau 8 gives 1, 2, 4, 8, and with Max_Tau 6 gives 1, 2, 4.
+                if (value > Max_Tau)
+                {
+                    break;
+                }
                 _tauValues.Add(value);
-                // The list is kept up to and including the first value equal to Max_Tau. If no
-                // value equals it, the whole list is kept. For example, 1, 2, 4, 8, 16 with
-                // Max_Tau 8 gives 1, 2, 4, 8.
                 if (value == Max_Tau)
                 {
                     break;
