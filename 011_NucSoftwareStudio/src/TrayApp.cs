@@ -110,8 +110,9 @@ namespace NucSoftwareStudio
 
         private void ReformatMenu()
         {
-            // A new strip replaces the old one on every call, so items never accumulate. The order
-            // is Open, separator, Version, LED profiles, presets, separator, Exit.
+            // A new strip replaces the old one, which is disposed, on every call, so items never
+            // accumulate. The order is Open, separator, Version, LED profiles, presets, separator,
+            // Exit.
             var menuStrip = new ContextMenuStrip
             {
                 Font = TrayAppMenuRenderer.MenuFont,
@@ -169,6 +170,7 @@ namespace NucSoftwareStudio
             exit.Click += Exit_Click;
             menuStrip.Items.Add(exit);
 
+            _trayIcon.ContextMenuStrip?.Dispose();
             _trayIcon.ContextMenuStrip = menuStrip;
 
         }

@@ -205,9 +205,8 @@ namespace NucSoftwareStudio.ViewModels
             }
             else
             {
-                // No notification is raised here, so a binding that earlier read true keeps
-                // showing the old value.
                 ShowIntelLogo = false;
+                RaisePropertyChanged("ShowIntelLogo");
 
                 if (logo.Key == AppLogoType.Custom)
                 {
