@@ -92,8 +92,7 @@ namespace Infrastructure.Utilities
             NumberFormatInfo userNumberFormatInfo = localCulture.NumberFormat;
 
             // Parse with the invariant culture and format to the system culture locale
-            string strConvStd = decimal.Parse(strValue, CultureInfo.InvariantCulture).ToString("G", userNumberFormatInfo);
-            return strConvStd;
+            return decimal.Parse(strValue, CultureInfo.InvariantCulture).ToString("G", userNumberFormatInfo);
         }
 
     }
