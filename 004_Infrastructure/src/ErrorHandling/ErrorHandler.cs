@@ -68,9 +68,9 @@ namespace Infrastructure.ErrorHandling
         /// </summary>
         private static void ShowNextMessage()
         {
-            if (ErrorHandler._prompt != null && ErrorHandler._prompt.Visibility != System.Windows.Visibility.Visible && ErrorHandler._errors != null && ErrorHandler._errors.Count != 0)
+            if (_prompt != null && _prompt.Visibility != System.Windows.Visibility.Visible && _errors != null && _errors.Count != 0)
             {
-                var errorInfo = ErrorHandler._errors.Dequeue();
+                var errorInfo = _errors.Dequeue();
                 // An entry with no message is consumed without showing anything, and the next one is shown.
                 if (string.IsNullOrEmpty(errorInfo.Message))
                 {
