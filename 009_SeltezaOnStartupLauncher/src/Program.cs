@@ -8,7 +8,7 @@ namespace SeltezaOnStartupLauncher
     class Program
     {
         private const string LAUNCH_AS_ADMIN_VERB = "runas";
-        private const string COMMAND_PROMP_EXECUTABLE_NAME = "cmd.exe";
+        private const string COMMAND_PROMPT_EXECUTABLE_NAME = "cmd.exe";
         private const string LAUNCH_SELTEZA_TO_TRAY_PARAMETERS = "NucSoftwareStudio.exe tray";
         private const string LAUNCH_PROJECT_AURORA_PARAMETER = "aurora";
         private const string PROJECT_AURORA_INSTALL_DIRECTORY = @"C:\Program Files\Aurora\";
@@ -38,7 +38,7 @@ namespace SeltezaOnStartupLauncher
                 {
                     StartInfo =
                     {
-                        FileName = COMMAND_PROMP_EXECUTABLE_NAME,
+                        FileName = COMMAND_PROMPT_EXECUTABLE_NAME,
                         RedirectStandardInput = true,
                         RedirectStandardOutput = true,
                         CreateNoWindow = true,
