@@ -82,18 +82,18 @@ namespace SeltezaOnStartupLauncher
 
             try
             {
-                Process[] creadoPorCaptura = Process.GetProcessesByName(ProcessName);
-                if (creadoPorCaptura.Length > 0)
+                Process[] processes = Process.GetProcessesByName(ProcessName);
+                if (processes.Length > 0)
                 {
                     bProcessExists = true;
                 }
-                foreach (Process selProceso in creadoPorCaptura)
+                foreach (Process process in processes)
                 {
                     // The title must match exactly and case-sensitively.
-                    if (selProceso.MainWindowTitle.Equals(MainWindowTitle))
+                    if (process.MainWindowTitle.Equals(MainWindowTitle))
                     {
                         // Get the main window handle.
-                        IntPtr p = selProceso.MainWindowHandle;
+                        IntPtr p = process.MainWindowHandle;
 
                         // Show window if minimized / hidden to system tray.
                         ShowWindow(p, SW_RESTORE);
