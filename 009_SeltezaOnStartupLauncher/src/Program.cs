@@ -8,7 +8,7 @@ namespace SeltezaOnStartupLauncher
     class Program
     {
         private const string LAUNCH_AS_ADMIN_VERB = "runas";
-        private const string COMMAND_PROMP_EXECUTABLE_NAME = "cmd.exe";
+        private const string COMMAND_PROMPT_EXECUTABLE_NAME = "cmd.exe";
         private const string LAUNCH_SELTEZA_TO_TRAY_PARAMETERS = "NucSoftwareStudio.exe tray";
         private const string LAUNCH_PROJECT_AURORA_PARAMETER = "aurora";
         private const string PROJECT_AURORA_INSTALL_DIRECTORY = @"C:\Program Files\Aurora\";
@@ -38,7 +38,7 @@ namespace SeltezaOnStartupLauncher
                 {
                     StartInfo =
                     {
-                        FileName = COMMAND_PROMP_EXECUTABLE_NAME,
+                        FileName = COMMAND_PROMPT_EXECUTABLE_NAME,
                         RedirectStandardInput = true,
                         RedirectStandardOutput = true,
                         CreateNoWindow = true,
@@ -82,18 +82,18 @@ namespace SeltezaOnStartupLauncher
 
             try
             {
-                Process[] creadoPorCaptura = Process.GetProcessesByName(ProcessName);
-                if (creadoPorCaptura.Length > 0)
+                Process[] processes = Process.GetProcessesByName(ProcessName);
+                if (processes.Length > 0)
                 {
                     bProcessExists = true;
                 }
-                foreach (Process selProceso in creadoPorCaptura)
+                foreach (Process process in processes)
                 {
                     // The title must match exactly and case-sensitively.
-                    if (selProceso.MainWindowTitle.Equals(MainWindowTitle))
+                    if (process.MainWindowTitle.Equals(MainWindowTitle))
                     {
                         // Get the main window handle.
-                        IntPtr p = selProceso.MainWindowHandle;
+                        IntPtr p = process.MainWindowHandle;
 
                         // Show window if minimized / hidden to system tray.
                         ShowWindow(p, SW_RESTORE);
