@@ -164,9 +164,7 @@ namespace FeatureMgr.Models
                 List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> tmp = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
                 foreach(var item in it.SupportedInterfaces)
                 {
-                    // The direct cast keeps only the numeric value, so both enums must keep the
-                    // same numbering.
-                    tmp.Add((Infrastructure.Models.FeatureMgr.FeatureInterfaceType)item);
+                    tmp.Add(item);
                 }
 
                 var featureRegion = new Feature(
@@ -191,6 +189,8 @@ namespace FeatureMgr.Models
                 List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> tmp = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
                 foreach (var item in it.SupportedInterfaces)
                 {
+                    // The direct cast keeps only the numeric value, so both enums must keep the
+                    // same numbering.
                     tmp.Add((Infrastructure.Models.FeatureMgr.FeatureInterfaceType)item);
                 }
 
