@@ -156,20 +156,20 @@ namespace FeatureMgr.Models
 
         private List<Feature> IntelFeatures()
         {
-            var interfaces = new FeatureClient().GetSupportedFeatures();
+            var features = new FeatureClient().GetSupportedFeatures();
 
             var supportedFeatures = new List<Feature>();
-            foreach (var it in interfaces)
+            foreach (var it in features)
             {
-                List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> tmp = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
+                List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> featureInterfaces = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
                 foreach(var item in it.SupportedInterfaces)
                 {
-                    tmp.Add(item);
+                    featureInterfaces.Add(item);
                 }
 
                 var featureRegion = new Feature(
                      it.Type,
-                     tmp,
+                     featureInterfaces,
                      it.PriorityLevel,
                      it.Index
                 );
@@ -186,17 +186,17 @@ namespace FeatureMgr.Models
             foreach (var it in data)
             {
 
-                List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> tmp = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
+                List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> featureInterfaces = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
                 foreach (var item in it.SupportedInterfaces)
                 {
                     // The direct cast keeps only the numeric value, so both enums must keep the
                     // same numbering.
-                    tmp.Add((Infrastructure.Models.FeatureMgr.FeatureInterfaceType)item);
+                    featureInterfaces.Add((Infrastructure.Models.FeatureMgr.FeatureInterfaceType)item);
                 }
 
                 var featureRegion = new Feature(
                     it.Type,
-                    tmp,
+                    featureInterfaces,
                     it.PriorityLevel,
                     it.Index
                 );
