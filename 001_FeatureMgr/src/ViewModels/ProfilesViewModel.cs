@@ -193,7 +193,7 @@ namespace FeatureMgr.ViewModels
                         break;
                     case 1:
                         _primaryContentRegions = regionList.Item2;
-                        break; ;
+                        break;
                     case 2:
                         _secondaryContentRegions = regionList.Item2;
                         break;
