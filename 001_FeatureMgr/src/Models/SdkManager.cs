@@ -164,7 +164,9 @@ namespace FeatureMgr.Models
                 List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> featureInterfaces = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
                 foreach(var item in it.SupportedInterfaces)
                 {
-                    featureInterfaces.Add(item);
+                    // The direct cast keeps only the numeric value, so both enums must keep the
+                    // same numbering.
+                    featureInterfaces.Add((Infrastructure.Models.FeatureMgr.FeatureInterfaceType)item);
                 }
 
                 var featureRegion = new Feature(
@@ -189,8 +191,6 @@ namespace FeatureMgr.Models
                 List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType> featureInterfaces = new List<Infrastructure.Models.FeatureMgr.FeatureInterfaceType>();
                 foreach (var item in it.SupportedInterfaces)
                 {
-                    // The direct cast keeps only the numeric value, so both enums must keep the
-                    // same numbering.
                     featureInterfaces.Add((Infrastructure.Models.FeatureMgr.FeatureInterfaceType)item);
                 }
 
