@@ -1,6 +1,6 @@
 namespace MobilePerformanceMgr.Consts
 {
-    using NorrevanSdk = UniwillSdkClient.UniwillService;
+    using UniwillSdk = UniwillSdkClient.UniwillService;
 
     public static class WhisperModeConsts
     {
@@ -8,7 +8,7 @@ namespace MobilePerformanceMgr.Consts
         public const string QUIET_STRING_KEY = "WhisperModeQuietString";
         public const string QUIETER_STRING_KEY = "WhisperModeQuieterString";
         public const bool DEFAULT_DISABLED_BOOL = false;
-        public const NorrevanSdk.WhisperModeType DEFAULT_ENABLED_TYPE = NorrevanSdk.WhisperModeType.Quieter;
+        public const UniwillSdk.WhisperModeType DEFAULT_ENABLED_TYPE = UniwillSdk.WhisperModeType.Quieter;
         public const int DEFAULT_MIN_FPS = 60;
         public const int SETTING_MIN = 1;
         /// <summary>
