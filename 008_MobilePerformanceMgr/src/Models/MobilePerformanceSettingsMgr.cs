@@ -156,7 +156,7 @@ namespace MobilePerformanceMgr.Models
             {
                 // Only 1-3 is kept, because the value is cast to WhisperModeType. A value out of
                 // range is ignored with no error and the old value stays.
-                if(WhisperModeSetting == value || value < 1 || value > 3)
+                if(WhisperModeSetting == value || value < WhisperModeConsts.SETTING_MIN || value > WhisperModeConsts.SETTING_MAX)
                 {
                     return;
                 }
@@ -173,7 +173,7 @@ namespace MobilePerformanceMgr.Models
             {
                 // The frame cap stays within 30-60 fps. Values outside that range are dropped, and
                 // the property keeps its last value.
-                if(WhisperModeFps == value || value < 30 || value > 60)
+                if(WhisperModeFps == value || value < WhisperModeConsts.MIN_FPS_MIN || value > WhisperModeConsts.MIN_FPS_MAX)
                 {
                     return;
                 }
@@ -626,8 +626,7 @@ namespace MobilePerformanceMgr.Models
 
             _selectedProfile = _currentProfiles.FirstOrDefault(p => p.Index == _defaultSelectedProfile.Index);
 
-            var SdkProfile = _client.GetCurrentProfiles();
-            foreach(var sdkProfile in SdkProfile)
+            foreach(var sdkProfile in _client.GetCurrentProfiles())
             {
                 // Every profile reported by the service is expected to exist locally with the same
                 // Index.
@@ -665,8 +664,8 @@ namespace MobilePerformanceMgr.Models
             // Whisper mode is always reset to type 3 at 60 fps and turned off, whatever the
             // service reported.
             _whisperMode = false;
-            _whisperModeSetting = 3;
-            _whisperModeFps = 60;
+            _whisperModeSetting = (int)WhisperModeConsts.DEFAULT_ENABLED_TYPE;
+            _whisperModeFps = WhisperModeConsts.DEFAULT_MIN_FPS;
             _client.SetWhisperModeType(WhisperModeType.Off);
 
             RefreshUI();
