@@ -109,18 +109,18 @@ public class MobilePerformanceTuningCustomSettings
     /// </summary>
     /// <param name="passiveCoolingMode"></param>
     /// <param name="benchmarkMode"></param>
-    /// <param name="currrentProfiles"></param>
+    /// <param name="currentProfiles"></param>
     /// <param name="selectedProfileIndex"></param>
     [JsonConstructor]
     public MobilePerformanceTuningCustomSettings(bool passiveCoolingMode, 
         bool benchmarkMode, 
-        ObservableCollection<PerformanceProfile> currrentProfiles, 
+        ObservableCollection<PerformanceProfile> currentProfiles, 
         int selectedProfileIndex)
     {
         PassiveCoolingMode = passiveCoolingMode;
         BenchmarkMode = benchmarkMode;
         // The collection is stored as passed, not copied, and may be null when the JSON omits it.
-        CurrentProfiles = currrentProfiles;
+        CurrentProfiles = currentProfiles;
         // No range check is made, so any int from the settings file is kept as it is.
         SelectedProfileIndex = selectedProfileIndex;
     }
