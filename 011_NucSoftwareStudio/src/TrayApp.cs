@@ -92,7 +92,7 @@ namespace NucSoftwareStudio
             {
                 // LED profiles start at index 4, after Open, separator, Version and separator. The
                 // loop also stops at the menu's item count.
-                for (int i = 4; i < (4 + _ledProfiles.Count) && i < _trayIcon.ContextMenuStrip.Items.Count; i++)
+                for (int i = LED_PROFILES_MENU_INDEX; i < (LED_PROFILES_MENU_INDEX + _ledProfiles.Count) && i < _trayIcon.ContextMenuStrip.Items.Count; i++)
                 {
                     if ((_trayIcon?.ContextMenuStrip?.Items[i] as ToolStripMenuItem)?.Text == currentProfile)
                     {

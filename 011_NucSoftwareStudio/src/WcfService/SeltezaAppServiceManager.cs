@@ -19,7 +19,7 @@ namespace NucSoftwareStudio.WcfService
         {
             _seltezaAppService = new SeltezaAppService(events);
             _serviceHost = new ServiceHost(_seltezaAppService, new Uri(SeltezaAppService.URI));
-            _serviceHost.AddServiceEndpoint(typeof(ISeltezaAppServiceContract), new NetNamedPipeBinding(), "SeltezaTrayAppEndpoint");
+            _serviceHost.AddServiceEndpoint(typeof(ISeltezaAppServiceContract), new NetNamedPipeBinding(), SeltezaAppService.ENDPOINT);
             _serviceHost.Open();
         }
 
