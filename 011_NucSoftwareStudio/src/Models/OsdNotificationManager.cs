@@ -28,11 +28,11 @@ namespace NucSoftwareStudio.Models
             _timer = new DispatcherTimer {Interval = _timerInterval};
         }
 
-        private void ShowOsd(KeyValuePair<OsdType, int> KeyState)
+        private void ShowOsd(KeyValuePair<OsdType, int> notification)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                _popup.DataContext = new OsdMessageData(OsdResourceConverter.OsdTypeToMessage(KeyState.Key, KeyState.Value), OsdResourceConverter.OsdTypeToIcon(KeyState.Key, KeyState.Value));
+                _popup.DataContext = new OsdMessageData(OsdResourceConverter.OsdTypeToMessage(notification.Key, notification.Value), OsdResourceConverter.OsdTypeToIcon(notification.Key, notification.Value));
                 _popup.Show();
             });
 
