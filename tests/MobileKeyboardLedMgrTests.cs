@@ -69,10 +69,10 @@ namespace Tests
         [Fact]
         public void CustomIdleSecondsTakeTheLongestTimerPositionNotAboveThem()
         {
-            Assert.Equal(0, KeyboardIdleTimer.ConvertSecondsToIdleTImer(0));
-            Assert.Equal(2, KeyboardIdleTimer.ConvertSecondsToIdleTImer(59));
-            Assert.Equal(3, KeyboardIdleTimer.ConvertSecondsToIdleTImer(60));
-            Assert.Equal(13, KeyboardIdleTimer.ConvertSecondsToIdleTImer(100000));
+            Assert.Equal(0, KeyboardIdleTimer.ConvertSecondsToIdleTimer(0));
+            Assert.Equal(2, KeyboardIdleTimer.ConvertSecondsToIdleTimer(59));
+            Assert.Equal(3, KeyboardIdleTimer.ConvertSecondsToIdleTimer(60));
+            Assert.Equal(13, KeyboardIdleTimer.ConvertSecondsToIdleTimer(100000));
         }
     }
 }

@@ -11,7 +11,7 @@ namespace MobileKeyboardLedMgr.Constants
         /// <summary>
         /// The longest position that does not exceed the given seconds.
         /// </summary>
-        public static int ConvertSecondsToIdleTImer(int seconds)
+        public static int ConvertSecondsToIdleTimer(int seconds)
         {
             int index = 0;
             while (index + 1 < SECONDS.Length && SECONDS[index + 1] <= seconds)

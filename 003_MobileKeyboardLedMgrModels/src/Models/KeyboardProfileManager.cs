@@ -714,8 +714,8 @@ namespace MobileKeyboardLedMgr.Models
             {
                 targetPatternId = _settingsFileManager.CustomDefaultSettings.DefaultEffect;
 
-                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
-                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
+                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
+                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
             }
 
             // Find returns null when no preset has the target id, and the profile is then built
@@ -741,8 +741,8 @@ namespace MobileKeyboardLedMgr.Models
             {
                 targetPatternId = _settingsFileManager.CustomDefaultSettings.DefaultEffect;
 
-                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
-                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
+                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
+                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
             }
 
             // Same construction as the default profile but named CUSTOM_NAME and left editable.
