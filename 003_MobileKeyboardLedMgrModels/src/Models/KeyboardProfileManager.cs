@@ -782,7 +782,7 @@ namespace MobileKeyboardLedMgr.Models
                         .First();
 
 
-                    string selectedProfile = Path.GetFileNameWithoutExtension(latestFile.ToString());
+                    string selectedProfile = Path.GetFileNameWithoutExtension(latestFile);
                     ProcessJsonFile(latestFile);
                     if (GetProfileByName(selectedProfile) != null && SelectedProfile == null)
                     {
@@ -1067,7 +1067,7 @@ namespace MobileKeyboardLedMgr.Models
             ObservableCollection<KeyColorData> keys = new ObservableCollection<KeyColorData>();
             foreach (var key in serializedPattern.Keys)
             {
-                keys.Add((KeyColorData)key);
+                keys.Add(key);
             }
 
             SortedList<int, Color> availableColors = new();

@@ -827,8 +827,7 @@ public class PresetPatternsKC
     public static ObservableCollection<KeyColorData> UpdateMultiRowKeys(RGBKeyboardCapabilities keyboardType, ObservableCollection<KeyColorData> keys)
     {
         // Each entry maps a key's first index to the other indices that same physical key covers.
-        var list = KeyboardCapabilities.GetMultiRowKeys(keyboardType);
-        foreach (var kvp in list)
+        foreach (var kvp in KeyboardCapabilities.GetMultiRowKeys(keyboardType))
         {
             var key = keys.FirstOrDefault(x => x.Index == kvp.Key);
             // If the first index is missing, that multi-row key is left as it is.
