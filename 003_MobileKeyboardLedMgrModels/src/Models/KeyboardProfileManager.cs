@@ -44,14 +44,14 @@ namespace MobileKeyboardLedMgr.Models
 
         #region React Properties
         #region Setting Limits
-        public int BrightnessMin => 0;
-        public int BrightnessMax => 100;
-        public int DefaultBrightness => 100;
-        public int SpeedMin => 0;
-        public int SpeedMax => 9;
-        public int IdleTimerMin => 0;
-        public int IdleTimerMax => 13;
-        public int IdleTimerInterval => 1;
+        public int BrightnessMin => KeyboardLedConstants.BRIGHTNESS_MIN;
+        public int BrightnessMax => KeyboardLedConstants.BRIGHTNESS_MAX;
+        public int DefaultBrightness => KeyboardLedConstants.DEFAULT_BRIGHTNESS;
+        public int SpeedMin => KeyboardLedConstants.SPEED_MIN;
+        public int SpeedMax => KeyboardLedConstants.SPEED_MAX;
+        public int IdleTimerMin => KeyboardLedConstants.IDLE_TIMER_MIN;
+        public int IdleTimerMax => KeyboardLedConstants.IDLE_TIMER_MAX;
+        public int IdleTimerInterval => KeyboardLedConstants.IDLE_TIMER_INTERVAL;
         #endregion Setting Limits
 
         private int _acIdleTimer;
