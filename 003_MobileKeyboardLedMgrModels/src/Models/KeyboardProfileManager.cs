@@ -44,14 +44,14 @@ namespace MobileKeyboardLedMgr.Models
 
         #region React Properties
         #region Setting Limits
-        public int BrightnessMin => 0;
-        public int BrightnessMax => 100;
-        public int DefaultBrightness => 100;
-        public int SpeedMin => 0;
-        public int SpeedMax => 9;
-        public int IdleTimerMin => 0;
-        public int IdleTimerMax => 13;
-        public int IdleTimerInterval => 1;
+        public int BrightnessMin => KeyboardLedConstants.BRIGHTNESS_MIN;
+        public int BrightnessMax => KeyboardLedConstants.BRIGHTNESS_MAX;
+        public int DefaultBrightness => KeyboardLedConstants.DEFAULT_BRIGHTNESS;
+        public int SpeedMin => KeyboardLedConstants.SPEED_MIN;
+        public int SpeedMax => KeyboardLedConstants.SPEED_MAX;
+        public int IdleTimerMin => KeyboardLedConstants.IDLE_TIMER_MIN;
+        public int IdleTimerMax => KeyboardLedConstants.IDLE_TIMER_MAX;
+        public int IdleTimerInterval => KeyboardLedConstants.IDLE_TIMER_INTERVAL;
         #endregion Setting Limits
 
         private int _acIdleTimer;
@@ -714,8 +714,8 @@ namespace MobileKeyboardLedMgr.Models
             {
                 targetPatternId = _settingsFileManager.CustomDefaultSettings.DefaultEffect;
 
-                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
-                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
+                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
+                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
             }
 
             // Find returns null when no preset has the target id, and the profile is then built
@@ -741,8 +741,8 @@ namespace MobileKeyboardLedMgr.Models
             {
                 targetPatternId = _settingsFileManager.CustomDefaultSettings.DefaultEffect;
 
-                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
-                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTImer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
+                defaultAcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerAc);
+                defaultDcTimer = KeyboardIdleTimer.ConvertSecondsToIdleTimer(_settingsFileManager.CustomDefaultSettings.DefaultIdleTimerDc);
             }
 
             // Same construction as the default profile but named CUSTOM_NAME and left editable.
@@ -782,7 +782,7 @@ namespace MobileKeyboardLedMgr.Models
                         .First();
 
 
-                    string selectedProfile = Path.GetFileNameWithoutExtension(latestFile.ToString());
+                    string selectedProfile = Path.GetFileNameWithoutExtension(latestFile);
                     ProcessJsonFile(latestFile);
                     if (GetProfileByName(selectedProfile) != null && SelectedProfile == null)
                     {
@@ -1067,7 +1067,7 @@ namespace MobileKeyboardLedMgr.Models
             ObservableCollection<KeyColorData> keys = new ObservableCollection<KeyColorData>();
             foreach (var key in serializedPattern.Keys)
             {
-                keys.Add((KeyColorData)key);
+                keys.Add(key);
             }
 
             SortedList<int, Color> availableColors = new();
