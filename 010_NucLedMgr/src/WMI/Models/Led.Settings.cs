@@ -64,7 +64,7 @@ namespace NucLedMgr.WMI.Models
         /// </summary>
         public void SetAndGetDefaultIndicator(NucLedType type, NucLedManager.NUCLED_VALUEMASK indicator)
         {
-            SetLedPriviousColor(SelectedColor);
+            SetLedPreviousColor(SelectedColor);
             _previousIndicator = _selectedIndicator;
             SelectedIndicator = indicatorList.First(i => i.IndicatorType == (IndicatorType)indicator);
         }
@@ -75,7 +75,7 @@ namespace NucLedMgr.WMI.Models
         /// </summary>
         public void SetAndGetDefaultIndicator(NucLedType type, byte color)
         {
-            SetLedPriviousColor(SelectedColor);
+            SetLedPreviousColor(SelectedColor);
             _previousIndicator = _selectedIndicator;
             _selectedIndicator = InitiatesIndicator(IndicatorType.PowerState, null);
             InitializeColor(LedColor.Palette[color < LedColor.Palette.Length ? color : 0], PowerStateOptions.s0);

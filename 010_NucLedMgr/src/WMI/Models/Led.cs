@@ -428,7 +428,7 @@ namespace NucLedMgr.WMI.Models
         /// Writes the field directly, so unlike the PreviousColor setter no PropertyChanged is
         /// raised.
         /// </summary>
-        public void SetLedPriviousColor(Color color)
+        public void SetLedPreviousColor(Color color)
         {
             _previousColor = color;
         }
@@ -489,10 +489,10 @@ namespace NucLedMgr.WMI.Models
 
             ObservableCollection<WmiColorPickerData> TempSelectedColors = new ObservableCollection<WmiColorPickerData>();
 
-            cpd = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
-            cpd2 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
-            cpd3 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
-            cpd4 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
+            cpd = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
+            cpd2 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
+            cpd3 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
+            cpd4 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
 
             TempSelectedColors.Add(cpd);
             TempSelectedColors.Add(cpd2);
@@ -1082,7 +1082,7 @@ namespace NucLedMgr.WMI.Models
         /// viewed; for example, a colour picked while on s3 lands in bytes 9-11. For
         /// non-power-state indicators the option is none, so the indicator type decides the bytes.
         /// </summary>
-        public void ColorChangeOccured(Color color)
+        public void ColorChangeOccurred(Color color)
         {
             this.InitializeColor(color, this.CurrentPowerOption);
             RaisePropertyChanged(nameof(SelectedColor));

@@ -172,7 +172,7 @@ namespace NucLedMgr.WMI.ViewModels
             {
                 // LedsLoadedEvent and LedErrorEvent are delivered on the UI thread. The other
                 // subscriptions use Prism's default publisher-thread option.
-                _events.GetEvent<LedsLoadedEvent>().Subscribe(ChassisVisable, ThreadOption.UIThread);
+                _events.GetEvent<LedsLoadedEvent>().Subscribe(ChassisVisible, ThreadOption.UIThread);
 
                 _openDetailView = new DelegateCommand(NavToDetailView);
 
@@ -213,7 +213,7 @@ namespace NucLedMgr.WMI.ViewModels
             RaisePropertyChanged(nameof(OpenDetailView));
         }
 
-        private void ChassisVisable(bool b)
+        private void ChassisVisible(bool b)
         {
             LedsAvailable = b;
             RaisePropertyChanged(nameof(LedsAvailable));
