@@ -59,7 +59,7 @@ namespace NucLedMgr.WMI.Models
         private DelegateCommand _highlightLed;
         private DelegateCommand _unhighlightLed;
 
-        private DelegateCommand __updateUI;
+        private DelegateCommand _updateUI;
 
         /// <summary>
         /// LedType.Error means no highlight; ToggleHighlight switches between it and the LED's own
@@ -397,10 +397,10 @@ namespace NucLedMgr.WMI.Models
 
         public DelegateCommand UpdateUI
         {
-            get { return __updateUI; }
+            get { return _updateUI; }
             set
             {
-                SetProperty(ref __updateUI, value);
+                SetProperty(ref _updateUI, value);
             }
         }
         #endregion
@@ -419,7 +419,7 @@ namespace NucLedMgr.WMI.Models
             // fired.
             _highlightLed = new DelegateCommand(ToggleHighlight);
             _unhighlightLed = new DelegateCommand(ToggleHighlight);
-            __updateUI = new DelegateCommand(RefreshUi);
+            _updateUI = new DelegateCommand(RefreshUi);
             _increaseFrequency = new DelegateCommand(Increase);
             _decreaseFrequency = new DelegateCommand(Decrease);
         }
@@ -506,74 +506,74 @@ namespace NucLedMgr.WMI.Models
             // one color set up
             if (SelectedIndicator is PowerStateIndicator_Single)
             {
-                PowerStateIndicator_Single _Temp = (PowerStateIndicator_Single)SelectedIndicator;
+                PowerStateIndicator_Single indicator = (PowerStateIndicator_Single)SelectedIndicator;
                 if (S3Supported)
                 {
-                    if (_Temp.S3.Color.CurrentColor == Colors.Black)
+                    if (indicator.S3.Color.CurrentColor == Colors.Black)
                     {
-                        _Temp.S3.Color.CurrentColor = Colors.Blue;
+                        indicator.S3.Color.CurrentColor = Colors.Blue;
                     }
 
-                    SelectedColors[1].PlaceholderColor = _Temp.S3.Color.CurrentColor;
+                    SelectedColors[1].PlaceholderColor = indicator.S3.Color.CurrentColor;
                 }
 
                 if (S0Supported)
                 {
-                    if (_Temp.S0.Color.CurrentColor == Colors.Black)
+                    if (indicator.S0.Color.CurrentColor == Colors.Black)
                     {
-                        _Temp.S0.Color.CurrentColor = Colors.Blue;
+                        indicator.S0.Color.CurrentColor = Colors.Blue;
                     }
-                    this.SelectedColors[0].SelectedColor = _Temp.S0.Color.CurrentColor;
+                    this.SelectedColors[0].SelectedColor = indicator.S0.Color.CurrentColor;
                 }
             }
 
             // two color set up
             else if (SelectedIndicator is PowerStateIndicator_Multi)
             {
-                PowerStateIndicator_Multi _Temp = (PowerStateIndicator_Multi)SelectedIndicator;
+                PowerStateIndicator_Multi indicator = (PowerStateIndicator_Multi)SelectedIndicator;
                 if (S5Supported)
                 {
-                    if (_Temp.S5.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.S5.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.S5.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.S5.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[3].PlaceholderColor = _Temp.S5.ColorSetting.CurrentColor;
+                    SelectedColors[3].PlaceholderColor = indicator.S5.ColorSetting.CurrentColor;
                 }
 
                 if (ReadyModeSupported)
                 {
-                    if (_Temp.ReadyMode.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.ReadyMode.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.ReadyMode.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.ReadyMode.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[2].PlaceholderColor = _Temp.ReadyMode.ColorSetting.CurrentColor;
+                    SelectedColors[2].PlaceholderColor = indicator.ReadyMode.ColorSetting.CurrentColor;
                 }
 
                 if (S3Supported)
                 {
-                    if (_Temp.S3.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.S3.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.S3.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.S3.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[1].PlaceholderColor = _Temp.S3.ColorSetting.CurrentColor;
+                    SelectedColors[1].PlaceholderColor = indicator.S3.ColorSetting.CurrentColor;
                 }
 
                 if (S0Supported)
                 {
-                    if (_Temp.S0.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.S0.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.S0.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.S0.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[0].SelectedColor = _Temp.S0.ColorSetting.CurrentColor;
+                    SelectedColors[0].SelectedColor = indicator.S0.ColorSetting.CurrentColor;
                 }
             }
 
             // check if PowerLimit Indicator 
             else if (SelectedIndicator is PowerLimitIndicator_Multi)
             {
-                PowerLimitIndicator_Multi _Temp = (PowerLimitIndicator_Multi)this.SelectedIndicator;
+                PowerLimitIndicator_Multi indicator = (PowerLimitIndicator_Multi)this.SelectedIndicator;
 
-                List<ControlItem> control = _Temp.GetControlItems();
+                List<ControlItem> control = indicator.GetControlItems();
 
                 // Expects an item with index 0. A value of 0 shows the fixed green/red pair, and
                 // any other value shows the stored colour with a black placeholder.
@@ -585,7 +585,7 @@ namespace NucLedMgr.WMI.Models
                 else
                 {
                     SelectedColors[1].PlaceholderColor = Colors.Black;
-                    this.SelectedColors[0].SelectedColor = _Temp.ColorSetting.CurrentColor;
+                    this.SelectedColors[0].SelectedColor = indicator.ColorSetting.CurrentColor;
                 }
             }
 
@@ -677,9 +677,8 @@ namespace NucLedMgr.WMI.Models
                 return;
             }
 
-            // This local hides the property and is the indicator's own list, so the loop below
-            // changes the indicator in place.
-            var ControlItems = SelectedIndicator.ControlItems;
+            // This is the indicator's own list, so the loop below changes the indicator in place.
+            var controlItems = SelectedIndicator.ControlItems;
 
             List<ControlItem> newControlItems = new List<ControlItem>();
 
@@ -767,7 +766,7 @@ namespace NucLedMgr.WMI.Models
             // with that index. A new value with no matching index is dropped.
             foreach (var controlItem in newControlItems)
             {
-                foreach (var item in ControlItems)
+                foreach (var item in controlItems)
                 {
                     if (controlItem.Index == item.Index)
                     {
@@ -779,7 +778,7 @@ namespace NucLedMgr.WMI.Models
 
             // A new list instance makes SetProperty see a different reference and raise
             // PropertyChanged. The items inside are still the indicator's objects.
-            this.ControlItems = new List<ControlItem>(ControlItems);
+            this.ControlItems = new List<ControlItem>(controlItems);
             SelectedColor = color;
             SelectedIndicator.ColorSetting.CurrentColor = color;
         }

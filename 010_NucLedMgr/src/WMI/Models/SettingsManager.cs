@@ -870,7 +870,7 @@ namespace NucLedMgr.WMI.Models
 
             Task.Run(() =>                                                  // change the back end SettingsManager items
             {
-                bool AllDisabled = false;
+                bool allReset = false;
 
                 // Each LED type gets a fixed default: HDD green with the off-to-on scheme; power
                 // button and skull blue; eyes and Front1 red; Front2 and Front3 green(0,128,0).
@@ -914,15 +914,15 @@ namespace NucLedMgr.WMI.Models
 
                     _currentSettings[i].GetSelectedIndicatorStates();
 
-                    // AllDisabled is only set when the loop reaches the last LED, so with no LEDs
+                    // allReset is only set when the loop reaches the last LED, so with no LEDs
                     // nothing is sent to the service.
                     if (i == _currentSettings.Count - 1)        // last one
                     {
-                        AllDisabled = true;
+                        allReset = true;
                     }
                 }
 
-                if (AllDisabled)            // send to service
+                if (allReset)            // send to service
                 {
                     _events.GetEvent<ProcessingCompleteEvent>().Publish(false);
 
@@ -996,7 +996,7 @@ namespace NucLedMgr.WMI.Models
 
             Task.Run(() =>                                                  // change the back end SettingsManager items
             {
-                bool AllDisabled = false;
+                bool allReset = false;
 
                 for (int i = 0; i < _currentSettings.Count; i++)
                 {
@@ -1037,11 +1037,11 @@ namespace NucLedMgr.WMI.Models
 
                     if (i == _currentSettings.Count - 1)        // last one
                     {
-                        AllDisabled = true;
+                        allReset = true;
                     }
                 }
 
-                if (AllDisabled)            // send to service
+                if (allReset)            // send to service
                 {
                     _events.GetEvent<ProcessingCompleteEvent>().Publish(false);     // smoother screen slide with this here
                     ResetRecheck();

@@ -337,17 +337,17 @@ namespace NucLedMgr.WMI.ViewModels
             }
         }
 
-        private DelegateCommand<LedType?> _LedSelected;
+        private DelegateCommand<LedType?> _ledSelected;
         public DelegateCommand<LedType?> LedSelected
         {
             get
             {
-                return _LedSelected;
+                return _ledSelected;
             }
 
             set
             {
-                SetProperty(ref _LedSelected, value);
+                SetProperty(ref _ledSelected, value);
             }
         }
         public ICommand WindowClosing { get; private set; }
@@ -396,7 +396,7 @@ namespace NucLedMgr.WMI.ViewModels
             _deleteSelectedProfiles = new DelegateCommand(DeleteProfiles);
             _selectItem = new DelegateCommand(ItemSelected);
             _selectedLedChanged = new DelegateCommand<Led>(UpdateSelectedLed);
-            _LedSelected = new DelegateCommand<LedType?>(NewZone);
+            _ledSelected = new DelegateCommand<LedType?>(NewZone);
 
 
             _events.GetEvent<LedsLoadedEvent>().Subscribe(LoadingScreenVisible, ThreadOption.UIThread);
@@ -592,12 +592,12 @@ namespace NucLedMgr.WMI.ViewModels
         {
         }
 
-        private void NewZone(LedType? SelectedLed)
+        private void NewZone(LedType? ledType)
         {
-            if (SelectedLed == null)
+            if (ledType == null)
                 return;
 
-            switch (SelectedLed)
+            switch (ledType)
             {
                 // The HDD LED is never made the selection through this command.
                 case LedType.Hdd:
