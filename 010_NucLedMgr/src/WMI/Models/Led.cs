@@ -165,8 +165,7 @@ namespace NucLedMgr.WMI.Models
                 // value throws here.
                 if (this.SupportedIndicators != null)
                 {
-                    var temp = SupportedIndicators.FirstOrDefault(p => p.IndicatorType.Equals(value.IndicatorType));
-                    SetProperty(ref _selectedIndicator, temp);
+                    SetProperty(ref _selectedIndicator, SupportedIndicators.FirstOrDefault(p => p.IndicatorType.Equals(value.IndicatorType)));
                     // The gradient is cleared first, and only PowerLimit turns it back on below.
                     _gradient = false;
 
@@ -206,13 +205,12 @@ namespace NucLedMgr.WMI.Models
                         if (_selectedIndicator != null && _selectedIndicator.IndicatorType == IndicatorType.PowerLimit)
                         {
 
-                            List<ControlItem> temp2 = new List<ControlItem>()
+                            ControlItems = new List<ControlItem>()
                             {
                                 new ControlItem(0,1,true),
 
                             };
 
-                            ControlItems = temp2;
                             _gradient = true;
                         }
                     }
@@ -1023,7 +1021,7 @@ namespace NucLedMgr.WMI.Models
                         S5Supported = false;
                         if (S0Supported)
                         {
-                            _currentPowerOption = Enums.PowerStateOptions.s0;
+                            _currentPowerOption = PowerStateOptions.s0;
                         }
                         return myIndicator;
                     }

@@ -734,7 +734,7 @@ namespace NucLedMgr.WMI.Models
                     LedProfile profile = GetProfileByName(name);
                     if (profile != null && Profiles.Count > 1)
                     {
-                        System.Windows.Application.Current.Dispatcher.Invoke((Action)(() => { Profiles.Remove(profile); }));
+                        System.Windows.Application.Current.Dispatcher.Invoke(() => { Profiles.Remove(profile); });
                         // If the active profile was removed, DEFAULT becomes active, or the first
                         // remaining profile when DEFAULT is absent.
                         if (profile.Name.Equals(CurrentProfile.Name))
@@ -896,7 +896,7 @@ namespace NucLedMgr.WMI.Models
                             {
                                 _currentSettings[i].SetAndGetDefaultIndicator(NucLedType.Multi, NucLedManager.NUCLED_VALUEMASK.Wifi);
                                 _currentSettings[i].SelectedIndicator.SelectedProfileIndex = GREEN_TO_RED;
-                                _currentSettings[i].SelectedColor = Color.FromRgb((byte)255, 0, 0);
+                                _currentSettings[i].SelectedColor = Color.FromRgb(255, 0, 0);
                                 break;
                             }
                         case LedType.Front2:
@@ -904,7 +904,7 @@ namespace NucLedMgr.WMI.Models
                             {
                                 _currentSettings[i].SetAndGetDefaultIndicator(NucLedType.Multi, NucLedManager.NUCLED_VALUEMASK.Ethernet);
                                 _currentSettings[i].SelectedIndicator.SelectedProfileIndex = LAN_ONE_AND_TWO; // front2 light colors
-                                _currentSettings[i].SelectedColor = Color.FromRgb((byte)0, 128, 0);
+                                _currentSettings[i].SelectedColor = Color.FromRgb(0, 128, 0);
                                 break;
                             }
                     }
@@ -1018,14 +1018,14 @@ namespace NucLedMgr.WMI.Models
                         case LedType.Front1:
                             {
                                 _currentSettings[i].SetAndGetDefaultIndicator(NucLedType.Multi, NucLedManager.NUCLED_VALUEMASK.Wifi);
-                                _currentSettings[i].SelectedColor = Color.FromRgb((byte)255, 0, 0);
+                                _currentSettings[i].SelectedColor = Color.FromRgb(255, 0, 0);
                                 break;
                             }
                         case LedType.Front2:
                         case LedType.Front3:
                             {
                                 _currentSettings[i].SetAndGetDefaultIndicator(NucLedType.Multi, NucLedManager.NUCLED_VALUEMASK.Ethernet);
-                                _currentSettings[i].SelectedColor = Color.FromRgb((byte)0, 128, 0);
+                                _currentSettings[i].SelectedColor = Color.FromRgb(0, 128, 0);
                                 break;
                             }
                     }
@@ -1295,7 +1295,7 @@ namespace NucLedMgr.WMI.Models
 
                 // Setting CurrentProfile a second time reruns the setter: SetLeds, selection of
                 // the first LED, and the profile-changed events.
-                if ((_currentProfile != null))
+                if (_currentProfile != null)
                 {
                     CurrentProfile = GetProfileByName(_currentProfile.Name);
                 }

@@ -53,7 +53,6 @@ namespace NucLedMgr.WMI.ViewModels
             set
             {
                 ProcessComplete = false;
-                ProcessComplete = false;
 
                 // Runs on a worker thread without being awaited. The toggle stays disabled until
                 // ProcessingCompleteEvent reports completion.
