@@ -140,7 +140,7 @@ namespace NucLedMgr.Arduino.Models
             // The serial client is created here and disconnected only in the finalizer.
             _client = new SerialDeviceClient(events, logger, arduinoClient);
             _colorManager = colorMgr;
-            _events.GetEvent<SerialPortAvailable>().Subscribe(IsLedAvailable);
+            _events.GetEvent<SerialPortAvailable>().Subscribe(UpdateSerialPortError);
             _events.GetEvent<CurrentArduinoPatternsEvent>().Subscribe(UpdateFromDevice);
             _events.GetEvent<CurrentArduinoButtonStatusEvent>().Subscribe(DisableFromDevice);
             _events.GetEvent<ArduinoZoneSettingChangeEvent>().Subscribe(UpdateZoneSetting);
@@ -156,12 +156,12 @@ namespace NucLedMgr.Arduino.Models
             _nucType = GetNucType();
             // The previous patterns only seed each zone's PreviousPattern. ApplyPrevious sends
             // them to the device only when the user asks for it.
-            var prevLedPaterns = GetPreviousPatterns();
+            var prevLedPatterns = GetPreviousPatterns();
             // A zone with no matching channel in the previous file gets null from Find.
-            var skull = prevLedPaterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.Skull);
-            var bf = prevLedPaterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.BottomFront);
-            var br = prevLedPaterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.BottomRight);
-            var bl = prevLedPaterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.BottomLeft);
+            var skull = prevLedPatterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.Skull);
+            var bf = prevLedPatterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.BottomFront);
+            var br = prevLedPatterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.BottomRight);
+            var bl = prevLedPatterns.Find(x => SerialDeviceClient.ConvertChannelToZone(x.Channel) == MonsterCoveZone.BottomLeft);
 
             _arduinoZones = new ObservableCollection<ArduinoLedData>
             {
@@ -216,7 +216,7 @@ namespace NucLedMgr.Arduino.Models
         /// Update Serial Port connection failure from Infrastructure
         /// </summary>
         /// <param name="error">the connection failure message</param>
-        private void IsLedAvailable(string error)
+        private void UpdateSerialPortError(string error)
         {
             // The backing field is written directly, so no change notification is raised.
             _serialPortError = error;
@@ -701,7 +701,7 @@ namespace NucLedMgr.Arduino.Models
                 // Every device report is written into the current profile and saved. This makes
                 // the selected profile track what the device actually shows.
                 CurrentLedPatterns = status.LedPatternList.ToList();
-                SaveasCurrentProfile();
+                SaveAsCurrentProfile();
 
                 if (status.LedPatternList.Count() > 0)
                 {
@@ -717,7 +717,7 @@ namespace NucLedMgr.Arduino.Models
         /// <summary>
         /// Used whenever we pull the current pattern from the Device,  or when we select a saved profile.
         /// </summary>
-        private void SaveasCurrentProfile()
+        private void SaveAsCurrentProfile()
         {
             if (CurrentProfile != null)
             {

@@ -239,9 +239,9 @@ namespace NucLedMgr.Arduino.ViewModels
             RefreshUi(true);
         }
 
-        private void IsLedAvailable(bool LedAvailable)
+        private void IsLedAvailable(bool available)
         {
-            LedsAvailable = LedAvailable;
+            LedsAvailable = available;
             RaisePropertyChanged(nameof(LedsAvailable));
         }
 
@@ -413,15 +413,15 @@ namespace NucLedMgr.Arduino.ViewModels
         }
         #endregion
 
-        private void NewZone(MonsterCoveZone? SelectedZone)
+        private void NewZone(MonsterCoveZone? zone)
         {
-            if (!SelectedZone.HasValue)
+            if (!zone.HasValue)
                 return;
 
             // Uses fixed positions in ArduinoZones rather than matching Index: Skull 0,
             // BottomFront 1, BottomRight 2, BottomLeft 3. Reordering that collection changes which
             // zone each case selects.
-            switch (SelectedZone)
+            switch (zone)
             {
                 case MonsterCoveZone.Skull:
                     UpdateSelectedZone(this.ArduinoZones[0]);
