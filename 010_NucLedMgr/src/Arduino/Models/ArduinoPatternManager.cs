@@ -589,15 +589,14 @@ namespace NucLedMgr.Arduino.Models
             if (allSame)
             {
                 // In that case every zone is set to pattern 1, rainbow, at full brightness and
-                // speed (5, which equals BRIGHTNESS_MAX and SPEED_MAX), starting the palette at
-                // hue 0.
+                // speed, starting the palette at hue 0.
                 foreach (var zone in ArduinoZones)
                 {
                     var p = new LedPattern() { Channel = zone.PreviousPattern.Channel, PatternIndex = 1 };
                     p.Palette[0] = 0;
-                    p.MaxBrightness = 5;
+                    p.MaxBrightness = BRIGHTNESS_MAX;
                     p.RainBow = 1;
-                    p.Speed = 5;
+                    p.Speed = SPEED_MAX;
                     pat.Add(p);
                 }
             }
