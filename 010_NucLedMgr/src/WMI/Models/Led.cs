@@ -59,7 +59,7 @@ namespace NucLedMgr.WMI.Models
         private DelegateCommand _highlightLed;
         private DelegateCommand _unhighlightLed;
 
-        private DelegateCommand __updateUI;
+        private DelegateCommand _updateUI;
 
         /// <summary>
         /// LedType.Error means no highlight; ToggleHighlight switches between it and the LED's own
@@ -165,8 +165,7 @@ namespace NucLedMgr.WMI.Models
                 // value throws here.
                 if (this.SupportedIndicators != null)
                 {
-                    var temp = SupportedIndicators.FirstOrDefault(p => p.IndicatorType.Equals(value.IndicatorType));
-                    SetProperty(ref _selectedIndicator, temp);
+                    SetProperty(ref _selectedIndicator, SupportedIndicators.FirstOrDefault(p => p.IndicatorType.Equals(value.IndicatorType)));
                     // The gradient is cleared first, and only PowerLimit turns it back on below.
                     _gradient = false;
 
@@ -206,13 +205,12 @@ namespace NucLedMgr.WMI.Models
                         if (_selectedIndicator != null && _selectedIndicator.IndicatorType == IndicatorType.PowerLimit)
                         {
 
-                            List<ControlItem> temp2 = new List<ControlItem>()
+                            ControlItems = new List<ControlItem>()
                             {
                                 new ControlItem(0,1,true),
 
                             };
 
-                            ControlItems = temp2;
                             _gradient = true;
                         }
                     }
@@ -397,10 +395,10 @@ namespace NucLedMgr.WMI.Models
 
         public DelegateCommand UpdateUI
         {
-            get { return __updateUI; }
+            get { return _updateUI; }
             set
             {
-                SetProperty(ref __updateUI, value);
+                SetProperty(ref _updateUI, value);
             }
         }
         #endregion
@@ -419,7 +417,7 @@ namespace NucLedMgr.WMI.Models
             // fired.
             _highlightLed = new DelegateCommand(ToggleHighlight);
             _unhighlightLed = new DelegateCommand(ToggleHighlight);
-            __updateUI = new DelegateCommand(RefreshUi);
+            _updateUI = new DelegateCommand(RefreshUi);
             _increaseFrequency = new DelegateCommand(Increase);
             _decreaseFrequency = new DelegateCommand(Decrease);
         }
@@ -428,7 +426,7 @@ namespace NucLedMgr.WMI.Models
         /// Writes the field directly, so unlike the PreviousColor setter no PropertyChanged is
         /// raised.
         /// </summary>
-        public void SetLedPriviousColor(Color color)
+        public void SetLedPreviousColor(Color color)
         {
             _previousColor = color;
         }
@@ -489,10 +487,10 @@ namespace NucLedMgr.WMI.Models
 
             ObservableCollection<WmiColorPickerData> TempSelectedColors = new ObservableCollection<WmiColorPickerData>();
 
-            cpd = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
-            cpd2 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
-            cpd3 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
-            cpd4 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccured);
+            cpd = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
+            cpd2 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
+            cpd3 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
+            cpd4 = new WmiColorPickerData(0, true, _gradient, _colorMgr, Colors.Transparent, ColorChangeOccurred);
 
             TempSelectedColors.Add(cpd);
             TempSelectedColors.Add(cpd2);
@@ -506,74 +504,74 @@ namespace NucLedMgr.WMI.Models
             // one color set up
             if (SelectedIndicator is PowerStateIndicator_Single)
             {
-                PowerStateIndicator_Single _Temp = (PowerStateIndicator_Single)SelectedIndicator;
+                PowerStateIndicator_Single indicator = (PowerStateIndicator_Single)SelectedIndicator;
                 if (S3Supported)
                 {
-                    if (_Temp.S3.Color.CurrentColor == Colors.Black)
+                    if (indicator.S3.Color.CurrentColor == Colors.Black)
                     {
-                        _Temp.S3.Color.CurrentColor = Colors.Blue;
+                        indicator.S3.Color.CurrentColor = Colors.Blue;
                     }
 
-                    SelectedColors[1].PlaceholderColor = _Temp.S3.Color.CurrentColor;
+                    SelectedColors[1].PlaceholderColor = indicator.S3.Color.CurrentColor;
                 }
 
                 if (S0Supported)
                 {
-                    if (_Temp.S0.Color.CurrentColor == Colors.Black)
+                    if (indicator.S0.Color.CurrentColor == Colors.Black)
                     {
-                        _Temp.S0.Color.CurrentColor = Colors.Blue;
+                        indicator.S0.Color.CurrentColor = Colors.Blue;
                     }
-                    this.SelectedColors[0].SelectedColor = _Temp.S0.Color.CurrentColor;
+                    this.SelectedColors[0].SelectedColor = indicator.S0.Color.CurrentColor;
                 }
             }
 
             // two color set up
             else if (SelectedIndicator is PowerStateIndicator_Multi)
             {
-                PowerStateIndicator_Multi _Temp = (PowerStateIndicator_Multi)SelectedIndicator;
+                PowerStateIndicator_Multi indicator = (PowerStateIndicator_Multi)SelectedIndicator;
                 if (S5Supported)
                 {
-                    if (_Temp.S5.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.S5.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.S5.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.S5.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[3].PlaceholderColor = _Temp.S5.ColorSetting.CurrentColor;
+                    SelectedColors[3].PlaceholderColor = indicator.S5.ColorSetting.CurrentColor;
                 }
 
                 if (ReadyModeSupported)
                 {
-                    if (_Temp.ReadyMode.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.ReadyMode.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.ReadyMode.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.ReadyMode.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[2].PlaceholderColor = _Temp.ReadyMode.ColorSetting.CurrentColor;
+                    SelectedColors[2].PlaceholderColor = indicator.ReadyMode.ColorSetting.CurrentColor;
                 }
 
                 if (S3Supported)
                 {
-                    if (_Temp.S3.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.S3.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.S3.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.S3.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[1].PlaceholderColor = _Temp.S3.ColorSetting.CurrentColor;
+                    SelectedColors[1].PlaceholderColor = indicator.S3.ColorSetting.CurrentColor;
                 }
 
                 if (S0Supported)
                 {
-                    if (_Temp.S0.ColorSetting.CurrentColor == Colors.Black)
+                    if (indicator.S0.ColorSetting.CurrentColor == Colors.Black)
                     {
-                        _Temp.S0.ColorSetting.CurrentColor = Colors.Blue;
+                        indicator.S0.ColorSetting.CurrentColor = Colors.Blue;
                     }
-                    SelectedColors[0].SelectedColor = _Temp.S0.ColorSetting.CurrentColor;
+                    SelectedColors[0].SelectedColor = indicator.S0.ColorSetting.CurrentColor;
                 }
             }
 
             // check if PowerLimit Indicator 
             else if (SelectedIndicator is PowerLimitIndicator_Multi)
             {
-                PowerLimitIndicator_Multi _Temp = (PowerLimitIndicator_Multi)this.SelectedIndicator;
+                PowerLimitIndicator_Multi indicator = (PowerLimitIndicator_Multi)this.SelectedIndicator;
 
-                List<ControlItem> control = _Temp.GetControlItems();
+                List<ControlItem> control = indicator.GetControlItems();
 
                 // Expects an item with index 0. A value of 0 shows the fixed green/red pair, and
                 // any other value shows the stored colour with a black placeholder.
@@ -585,7 +583,7 @@ namespace NucLedMgr.WMI.Models
                 else
                 {
                     SelectedColors[1].PlaceholderColor = Colors.Black;
-                    this.SelectedColors[0].SelectedColor = _Temp.ColorSetting.CurrentColor;
+                    this.SelectedColors[0].SelectedColor = indicator.ColorSetting.CurrentColor;
                 }
             }
 
@@ -677,9 +675,8 @@ namespace NucLedMgr.WMI.Models
                 return;
             }
 
-            // This local hides the property and is the indicator's own list, so the loop below
-            // changes the indicator in place.
-            var ControlItems = SelectedIndicator.ControlItems;
+            // This is the indicator's own list, so the loop below changes the indicator in place.
+            var controlItems = SelectedIndicator.ControlItems;
 
             List<ControlItem> newControlItems = new List<ControlItem>();
 
@@ -767,7 +764,7 @@ namespace NucLedMgr.WMI.Models
             // with that index. A new value with no matching index is dropped.
             foreach (var controlItem in newControlItems)
             {
-                foreach (var item in ControlItems)
+                foreach (var item in controlItems)
                 {
                     if (controlItem.Index == item.Index)
                     {
@@ -779,7 +776,7 @@ namespace NucLedMgr.WMI.Models
 
             // A new list instance makes SetProperty see a different reference and raise
             // PropertyChanged. The items inside are still the indicator's objects.
-            this.ControlItems = new List<ControlItem>(ControlItems);
+            this.ControlItems = new List<ControlItem>(controlItems);
             SelectedColor = color;
             SelectedIndicator.ColorSetting.CurrentColor = color;
         }
@@ -1024,7 +1021,7 @@ namespace NucLedMgr.WMI.Models
                         S5Supported = false;
                         if (S0Supported)
                         {
-                            _currentPowerOption = Enums.PowerStateOptions.s0;
+                            _currentPowerOption = PowerStateOptions.s0;
                         }
                         return myIndicator;
                     }
@@ -1082,7 +1079,7 @@ namespace NucLedMgr.WMI.Models
         /// viewed; for example, a colour picked while on s3 lands in bytes 9-11. For
         /// non-power-state indicators the option is none, so the indicator type decides the bytes.
         /// </summary>
-        public void ColorChangeOccured(Color color)
+        public void ColorChangeOccurred(Color color)
         {
             this.InitializeColor(color, this.CurrentPowerOption);
             RaisePropertyChanged(nameof(SelectedColor));
