@@ -11,7 +11,6 @@ using Prism.Events;
 using Prism.Logging;
 using SystemMonitorMgr.Enums;
 using SystemMonitorMgr.Events;
-using SystemMonitorMgr.Helpers;
 using UniwillSdkClient.Enums;
 using UniwillSdkClient.UniwillService;
 using UniwillSdkClient;
