@@ -317,20 +317,20 @@ namespace SystemMonitorMgr.Models
                 switch (i)
                 {
                     case 0:
-                        PopulatedStorageEntry(storageInformationList[i], _storage0);
+                        PopulateStorageEntry(storageInformationList[i], _storage0);
                         break;
                     case 1:
-                        PopulatedStorageEntry(storageInformationList[i], _storage1);
+                        PopulateStorageEntry(storageInformationList[i], _storage1);
                         break;
                     case 2:
-                        PopulatedStorageEntry(storageInformationList[i], _storage2);
+                        PopulateStorageEntry(storageInformationList[i], _storage2);
                         break;
                     default: continue;
                 }
             }
         }
 
-        private void PopulatedStorageEntry(Dictionary<string,string> storageInformation, SystemMonitorData storageData)
+        private void PopulateStorageEntry(Dictionary<string,string> storageInformation, SystemMonitorData storageData)
         {
             storageData.Data = new ObservableCollection<OrderedKeyValuePair>();
             if (IsKeyWithData(storageInformation, "Name"))
@@ -408,9 +408,9 @@ namespace SystemMonitorMgr.Models
             return dict.ContainsKey(key) && !string.IsNullOrEmpty(dict[key]);
         }
 
-        private OrderedKeyValuePair GenerateLocalizedKeyValuePair(int Index, string Label, string Key)
+        private OrderedKeyValuePair GenerateLocalizedKeyValuePair(int order, string label, string value)
         {
-            return new OrderedKeyValuePair(Index, ResourceDictionaryConverter.GetString(Label), Key);
+            return new OrderedKeyValuePair(order, ResourceDictionaryConverter.GetString(label), value);
         }
 
     }

@@ -66,7 +66,7 @@ namespace SystemMonitorMgr.Models
         /// matched when looking for the battery percentage.
         /// </summary>
         private static readonly string PERCENT_KEY = ResourceDictionaryConverter.GetString("PercentKey");
-        private const string DECIMAL_SEPERATOR = ".";
+        private const string DECIMAL_SEPARATOR = ".";
         private const string USAGE_KEY = "Usage";
         private const string TEMPERATURE_KEY = "Temperature";
         private const string KBPS_KEY = "Kbps";
@@ -99,7 +99,7 @@ namespace SystemMonitorMgr.Models
         private const string DGPU_TYPE_KEY = "dGpuType";
         private const string CPU_TYPE_KEY = "ProcessorType";
         private const string L2_CACHE_SIZE_KEY = "ProcessorL2CacheSize";
-        private const string DECIMAL_SEPERATOR_KEY = "DecimalSeperator";
+        private const string DECIMAL_SEPARATOR_KEY = "DecimalSeperator";
 
         #endregion
 
@@ -193,9 +193,9 @@ namespace SystemMonitorMgr.Models
             foreach (var data in BatteryData.Data)
             {
                 var valueWithLocElements = data.Value;
-                if(valueWithLocElements.Contains(DECIMAL_SEPERATOR))
+                if(valueWithLocElements.Contains(DECIMAL_SEPARATOR))
                 {
-                    valueWithLocElements = valueWithLocElements.Replace(DECIMAL_SEPERATOR, ResourceDictionaryConverter.GetString( DECIMAL_SEPERATOR_KEY));
+                    valueWithLocElements = valueWithLocElements.Replace(DECIMAL_SEPARATOR, ResourceDictionaryConverter.GetString( DECIMAL_SEPARATOR_KEY));
                 }
                 if (data.Key == TIME_REMAIN_KEY)
                 {
@@ -314,9 +314,9 @@ namespace SystemMonitorMgr.Models
             foreach (var data in Data.Data)
             {
                 var valueWithLocElements = data.Value;
-                if (valueWithLocElements.Contains(DECIMAL_SEPERATOR))
+                if (valueWithLocElements.Contains(DECIMAL_SEPARATOR))
                 {
-                    valueWithLocElements = valueWithLocElements.Replace(DECIMAL_SEPERATOR, ResourceDictionaryConverter.GetString(DECIMAL_SEPERATOR_KEY));
+                    valueWithLocElements = valueWithLocElements.Replace(DECIMAL_SEPARATOR, ResourceDictionaryConverter.GetString(DECIMAL_SEPARATOR_KEY));
                 }
                 // Checks run in order and only the first matching unit is replaced; "Mhz" and
                 // "MHz" both map to the localized megahertz text.
@@ -540,12 +540,12 @@ namespace SystemMonitorMgr.Models
             l2CacheSize = l2CacheSize?.Replace(KB_KEY, ResourceDictionaryConverter.GetString(KB_UNIT_KEY));
             _processorL2CacheSize = new OrderedKeyValuePair(L2_CACHE_SIZE_KEY, l2CacheSize);
 
-            var empty = new ObservableCollection<OrderedKeyValuePair>();
+            var rows = new ObservableCollection<OrderedKeyValuePair>();
             foreach (var pair in data.Data)
             {
-                empty.Add(new OrderedKeyValuePair(pair.Key, pair.Value));
+                rows.Add(new OrderedKeyValuePair(pair.Key, pair.Value));
             }
-            _systemInfo.Data = empty;
+            _systemInfo.Data = rows;
 
             _events.GetEvent<SystemMonitorDataChangeEvent>().Publish();
             _events.GetEvent<SystemComponentNamesEvent>().Publish(SystemInformation);
