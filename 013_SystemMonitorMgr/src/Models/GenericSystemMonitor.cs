@@ -157,10 +157,10 @@ namespace SystemMonitorMgr.Models
             if(batteryInformation?.ContainsKey("EstimatedChargeRemaining") != true)
                 return;
 
-            _events.GetEvent<BatteryStatusEvent>().Publish(int.Parse(batteryInformation["EstimatedChargeRemaining"]));;
+            _events.GetEvent<BatteryStatusEvent>().Publish(int.Parse(batteryInformation["EstimatedChargeRemaining"]));
 
                     if (batteryInformation?.ContainsKey("IsBatterySupported") == true)
-                    _events.GetEvent<BatterySupportedEvent>().Publish(Convert.ToBoolean(batteryInformation["IsBatterySupported"]));;
+                    _events.GetEvent<BatterySupportedEvent>().Publish(Convert.ToBoolean(batteryInformation["IsBatterySupported"]));
         }
 
         private void PopulateProcessorData(Dictionary<string,string> processorInformation)

@@ -112,7 +112,7 @@ namespace SystemMonitorMgr.Models
         }
 
         /// <summary>
-        /// Readings for other fan types are ignored; the first file is only called when a fanEvent
+        /// Readings for other fan types are ignored; this handler is only subscribed when a fanEvent
         /// was given, so Fan is non-null here.
         /// </summary>
         private void FanChange(FanData data)

@@ -285,19 +285,16 @@ namespace SystemMonitorMgr.Models
         /// </summary>
         private ObservableCollection<OrderedKeyValuePair> UpdateDataWithGauge(SystemDataType Type, UniwillSdkClient.UniwillService.SystemMonitorData Data, ObservableCollection<OrderedKeyValuePair> AdditionalData = null)
         {
-            var removeUsage = Data.Data.TryGetValue(USAGE_KEY, out string usageStr);
-            if (removeUsage)
+            if (Data.Data.TryGetValue(USAGE_KEY, out string usageStr))
             {
                 Data.Data.Remove(USAGE_KEY); 
             }
-            var removeTemp = Data.Data.TryGetValue(TEMPERATURE_KEY, out string temp);
-            if (removeTemp)
+            if (Data.Data.TryGetValue(TEMPERATURE_KEY, out string temp))
             {
                 Data.Data.Remove(TEMPERATURE_KEY); 
             }
 
-            var index = Data.Data.TryGetValue(INDEX_KEY, out string indexStr);
-            if (index)
+            if (Data.Data.TryGetValue(INDEX_KEY, out string indexStr))
             {
                 Data.Data.Remove(INDEX_KEY);
             }
@@ -530,8 +527,7 @@ namespace SystemMonitorMgr.Models
             }
             _cpuType = new OrderedKeyValuePair(CPU_TYPE_KEY, cpuType);
 
-            var removeL2CacheSize = data.Data.TryGetValue(L2_CACHE_SIZE_KEY, out string l2CacheSize);
-            if (removeL2CacheSize)
+            if (data.Data.TryGetValue(L2_CACHE_SIZE_KEY, out string l2CacheSize))
             {
                 data.Data.Remove(L2_CACHE_SIZE_KEY);
             }
