@@ -184,7 +184,7 @@ namespace SystemPerformanceMgr.Models
 
             // Subscribe before the support checks so that errors published below are captured in
             // the error field.
-            _events.GetEvent<PerformanceDriverErrorEvent>().Subscribe(IsPerformanceDriverError);
+            _events.GetEvent<PerformanceDriverErrorEvent>().Subscribe(OnPerformanceDriverError);
 
             if (_performanceTuningClient.GetPowerLevelControlSupported() == true)
             {
@@ -212,11 +212,11 @@ namespace SystemPerformanceMgr.Models
                 FanModesSupported = false;
             }
 
-            // SetDefaultTemprature reads SupportedFanModes, which stays null when fan modes are
+            // SetDefaultTemperature reads SupportedFanModes, which stays null when fan modes are
             // unsupported, so it runs only when the list is built.
             AllTauValues();
             if (SupportedFanModes != null)
-                SetDefaultTemprature();
+                SetDefaultTemperature();
             PublishTrayAppMenuItems();
 
             // Runs last because it may remove Custom from SupportedFanModes, which must already be
@@ -224,7 +224,7 @@ namespace SystemPerformanceMgr.Models
             CheckNucType();
         }
 
-        void IsPerformanceDriverError(string Error)
+        void OnPerformanceDriverError(string Error)
         {
             // Writes the field directly, so bindings get no change notification.
             _performanceDriverError = Error;
@@ -330,7 +330,7 @@ namespace SystemPerformanceMgr.Models
         /// Fan curve ranges: temperature 0 to 100 and duty from 1 up to the Cool profile's first
         /// primary duty increment.
         /// </summary>
-        private void SetDefaultTemprature()
+        private void SetDefaultTemperature()
         {
             FanProfile fanProfile = _performanceTuningClient.GetFanProfileData(SupportedFanModes.FirstOrDefault(x => string.Equals(x, "Cool", StringComparison.OrdinalIgnoreCase)));
             Temp_Min = 0;
@@ -515,7 +515,7 @@ namespace SystemPerformanceMgr.Models
                 {
                     // A Custom mode with no saved curve file leaves _fanSettings null and applies
                     // nothing.
-                    _fanSettings = GetSaveCustomSettings();
+                    _fanSettings = GetSavedCustomSettings();
                     if (_fanSettings != null)
                     {
                         SetFanCustomMode(_fanSettings);
@@ -589,7 +589,7 @@ namespace SystemPerformanceMgr.Models
             return SeltezaJsonSerializer.Deserialize<Tuple<PowerProfile, string>>(PROFILES_PATH, new List<Type> { typeof(Tuple<PowerProfile, string>) });
         }
 
-        private FanSetting[] GetSaveCustomSettings()
+        private FanSetting[] GetSavedCustomSettings()
         {
             if (!File.Exists(CUSTOM_PROFILE_PATH))
                 return null;

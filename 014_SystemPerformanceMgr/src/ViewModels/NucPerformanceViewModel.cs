@@ -496,11 +496,11 @@ namespace SystemPerformanceMgr.ViewModels
         {
             get
             {
-                return _isFansliderEnable;
+                return _isFanSliderEnable;
             }
             set
             {
-                SetProperty(ref _isFansliderEnable, value);
+                SetProperty(ref _isFanSliderEnable, value);
             }
         }
 
@@ -641,7 +641,7 @@ namespace SystemPerformanceMgr.ViewModels
             }
         }
 
-        public string SelectedFantype
+        public string SelectedFanType
         {
             get { return _selectedFanType; }
             set
@@ -757,7 +757,7 @@ namespace SystemPerformanceMgr.ViewModels
         private PowerSetting _currentBiosSetting;
         private bool _isSliderEnable;
         private bool _isCheckboxVisible;
-        private bool _isFansliderEnable;
+        private bool _isFanSliderEnable;
         private bool _saveButtonEnabled;
         private ObservableCollection<PowerProfile> _cpuPowerModes;
         private PowerProfile _selectedCpuPowerMode;
@@ -956,7 +956,7 @@ namespace SystemPerformanceMgr.ViewModels
             {
                 if (_selectedFanMode != CustomFanMode)
                 {
-                    _isFansliderEnable = false;
+                    _isFanSliderEnable = false;
                     _temperatureMin = _fanProfile.fanSettings[index].PrimaryMinimumTemperature;
                     _temperatureMax = _fanProfile.fanSettings[index].PrimaryMaximumTemperature;
                     _minDuty = _fanProfile.fanSettings[index].PrimaryMinimumDuty;
@@ -983,7 +983,7 @@ namespace SystemPerformanceMgr.ViewModels
                 {
                     // Custom fan mode reads values from the editable array rather than the
                     // firmware profile.
-                    _isFansliderEnable = true;
+                    _isFanSliderEnable = true;
                     _saveButtonEnabled = true;
                     _showSaveButton = true;
                     _temperatureMin = _fanSettings[index].PrimaryMinimumTemperature;
@@ -1025,7 +1025,7 @@ namespace SystemPerformanceMgr.ViewModels
             RaisePropertyChanged("IsCheckboxVisible");
             RaisePropertyChanged("DefaultSelected");
             RaisePropertyChanged("FanTypes");
-            RaisePropertyChanged("SelectedFantype");
+            RaisePropertyChanged("SelectedFanType");
             RaisePropertyChanged("ShowTempMaxMin");
             RaisePropertyChanged("IsFanOff");
             RaisePropertyChanged("IsBeastFanGrid");
