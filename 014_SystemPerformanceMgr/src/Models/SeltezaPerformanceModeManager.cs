@@ -140,8 +140,8 @@ namespace SystemPerformanceMgr.Models
             }
             set
             {
-                // Change notification is raised under the name "Custom", not "Custom" property
-                // name from nameof.
+                // Change notification is raised under the name in CUSTOM, "Custom", which is also
+                // this property's name.
                 SetProperty(ref _custom, value, CUSTOM);
             }
         }
@@ -323,7 +323,7 @@ namespace SystemPerformanceMgr.Models
         {
             // The tray entry applies its profile here, whether or not the performance page is open.
             SetPowerMode(SupportedCpuModes.FirstOrDefault(x => x.Name == Name));
-            _events.GetEvent<SwitchCpuModesEvent>().Publish(CurrentPowerMode); ;
+            _events.GetEvent<SwitchCpuModesEvent>().Publish(CurrentPowerMode);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace SystemPerformanceMgr.ViewModels
     /// </summary>
     public class NucPerformanceViewModel : BindableBase
     {
-        private readonly SystemPerformanceMgr.Interfaces.INucPerformanceModeManager _performanceModeManager;
+        private readonly INucPerformanceModeManager _performanceModeManager;
         private readonly IEventAggregator _events;
         #region Constructor
 
@@ -57,7 +57,7 @@ namespace SystemPerformanceMgr.ViewModels
             get { return "PerformanceTuningFanPHView"; }
         }
 
-        public NucPerformanceViewModel(IEventAggregator events, SystemPerformanceMgr.Interfaces.INucPerformanceModeManager performanceModeManager, ICustomResourceManager resourceManager)
+        public NucPerformanceViewModel(IEventAggregator events, INucPerformanceModeManager performanceModeManager, ICustomResourceManager resourceManager)
         {
             _events = events;
             _performanceModeManager = performanceModeManager;
